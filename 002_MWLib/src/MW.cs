@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using Interfaces;
 using System.Text.RegularExpressions;
 using System.CodeDom.Compiler;
 using System.Windows.Forms;
@@ -1122,6 +1121,8 @@ namespace MWLib
 
         public static void LockScriptFile(ref XKDevice xkd)
         {
+            // Other readers may open the script; writers are refused until UnlockScriptFile.
+            xkd.FileStream = new FileStream(xkd.ScriptPath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         public static void UnlockScriptFile(ref XKDevice xkd)
