@@ -1,6 +1,7 @@
 using MWLib;
 using MWLib.SPC;
 using MWLib.XML;
+using ControlLib.Control_Interface;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -209,12 +210,13 @@ namespace ControlLib.ProgramInterfaces
                 AddToMacroList(gridActive.CurrentCell.DataGridView.Name, newdelay, -1);
                 gridActive.Rows.Add("Func", newdelay.Description);
                 // RowCount - 2 is the row just added, the one before the last row. The last row is
-                // then made current, so the next key starts a new Keys element there.
+                // then made current and edited, so this key starts a new Keys element there.
                 gridActive.Rows[gridActive.RowCount - 2].Cells[0].Style.BackColor = Color.Pink;
                 gridActive.Rows[gridActive.RowCount - 2].Cells[1].Style.BackColor = Color.Pink;
                 gridActive.Rows[gridActive.RowCount - 2].Cells[1].Tag = newdelay;
                 enterkeycontrol = false;
                 gridActive.CurrentCell = gridActive[1, gridActive.RowCount - 1];
+                gridActive.BeginEdit(false);
             }
 
             first = 1;
@@ -542,6 +544,7 @@ namespace ControlLib.ProgramInterfaces
                 gridActive.Rows[gridActive.RowCount - 2].Cells[1].Style.BackColor = Color.Pink;
                 gridActive.Rows[gridActive.RowCount - 2].Cells[1].Tag = newdelay;
                 gridActive.CurrentCell = gridActive[1, gridActive.RowCount - 1];
+                gridActive.BeginEdit(false);
             }
 
             first = 1;
@@ -1342,6 +1345,400 @@ namespace ControlLib.ProgramInterfaces
             // The helper's text is cleared once it has been sent.
             frmAddInput.textBox1.Text = "";
             frmAddInput.thistext = "";
+        }
+
+        /// <summary>
+        /// Record (true) hands the keyboard hook's events to gkh_LorvarioKeyDown/Up; pause (false)
+        /// releases the hook. Recording starts in a Keys row or the empty last row.
+        /// </summary>
+        private void KeyboardHookSetState(bool record, bool hwIntercept)
+        {
+            // hwIntercept selects the hardware intercept of the operating system's hook; the
+            // stand-in hook (stubs/) has no such mode.
+            if (record)
+            {
+                if (gkh != null)
+                    return;
+                SelectKeysRow();
+                first = 0;
+                lastcode = -1;
+                gkh = new GlobalKeyboardHook();
+                gkh.KeyDown += gkh_LorvarioKeyDown;
+                gkh.KeyUp += gkh_LorvarioKeyUp;
+                gkh.KeyDown += CommitRecordedRow;
+                gkh.KeyUp += CommitRecordedRow;
+                labelRecordstatus.Text = "Recording";
+            }
+            else if (gkh != null)
+            {
+                gkh.KeyDown -= gkh_LorvarioKeyDown;
+                gkh.KeyUp -= gkh_LorvarioKeyUp;
+                gkh.KeyDown -= CommitRecordedRow;
+                gkh.KeyUp -= CommitRecordedRow;
+                gkh.Dispose();
+                gkh = null;
+                labelRecordstatus.Text = "Paused";
+            }
+        }
+
+        // Key strokes extend a Keys element only; from any other row they go to the empty last row.
+        private void SelectKeysRow()
+        {
+            MacroElement me = CurrentRowElement();
+            if (gridActive.CurrentCell == null || (me != null && !me.isKeycaptureMacro))
+                MoveToLastRow();
+        }
+
+        private void rbRecord_CheckedChanged(object sender, EventArgs e)
+        {
+            RadioButton rb = (RadioButton)sender;
+            if (rb.Checked && ((rb == rbRecord) == (btnRecord.Text == "Record")))
+                btnRecord_Click(this, null);
+        }
+
+        /// <summary>
+        /// The key text of scan codes: one token a stroke, the key's name followed by ↓ (press) or
+        /// ↑ (release), e.g. "a↓a↑" or "&lt;Enter&gt;↓".
+        /// </summary>
+        private string BuildTextFromSC(List<int[]> scanCodes)
+        {
+            string text = "";
+            foreach (int[] sc in scanCodes)
+            {
+                string name = MW.scantochar[sc[0]];
+                FormatNonAlpaChars(ref name);
+                text += name + (sc[1] == 1 ? MW.DownArrow : MW.UpArrow);
+            }
+            return text;
+        }
+
+        // Key names longer than one character are bracketed, e.g. <Enter>.
+        private void FormatNonAlpaChars(ref string keyText)
+        {
+            if (keyText.Length > 1)
+                keyText = "<" + keyText + ">";
+        }
+
+        private bool LegitKeyChar(string keyName)
+        {
+            return Array.IndexOf(MW.scantochar, keyName) >= 0;
+        }
+
+        /// <summary>
+        /// With make/break separation on, an upstroke that ends the press element moves to a Keys
+        /// element of the release macro; a later downstroke takes the moved upstrokes back in front
+        /// of it, so only the trailing upstrokes stay in the release macro.
+        /// </summary>
+        private void MakeBreakSeparate(ref MacroElement me, ref TextBox tb)
+        {
+            if (!MakeBreakSepActive || gridActive != gridPress || me.ScanCodes.Count == 0)
+                return;
+
+            MacroElement rel = makeBreakElement;
+            if (rel != null && (mac_release == null || !mac_release.MacroElements.Contains(rel)))
+                rel = null;
+            int last = me.ScanCodes.Count - 1;
+            if (me.ScanCodes[last][1] == 0)
+            {
+                if (rel == null)
+                {
+                    rel = new MacroElement();
+                    rel.isKeycaptureMacro = true;
+                    AddToMacroList(gridRelease.Name, rel, -1);
+                    int row = gridRelease.Rows.Add("Keys", "");
+                    gridRelease.Rows[row].Cells[1].Tag = rel;
+                    makeBreakElement = rel;
+                }
+                rel.ScanCodes.Add(me.ScanCodes[last]);
+                me.ScanCodes.RemoveAt(last);
+            }
+            else if (rel != null && rel.ScanCodes.Count > 0)
+            {
+                me.ScanCodes.InsertRange(last, rel.ScanCodes);
+                rel.ScanCodes.Clear();
+            }
+            else
+                return;
+
+            me.Text = BuildTextFromSC(me.ScanCodes);
+            me.Description = "Keys[" + me.Text + "]";
+            tb.Text = me.Text;
+            tb.SelectionStart = tb.Text.Length;
+            rel.Text = BuildTextFromSC(rel.ScanCodes);
+            rel.Description = "Keys[" + rel.Text + "]";
+            if (rel.ScanCodes.Count == 0)
+                RemoveRowElement(gridRelease, mac_release.MacroElements.IndexOf(rel));
+            gridRelease.Refresh();
+        }
+
+        /// <summary>
+        /// Records one press (1) or release (0) of a scan code from the on-screen keyboard or the
+        /// additional-input window, as the keyboard hook would report it.
+        /// </summary>
+        private void SoftKeyboardGlobalHook_KeyEvent(int scancode, int pressRelease)
+        {
+            SelectKeysRow();
+            if (!gridActive.IsCurrentCellInEditMode)
+            {
+                gridActive.ReadOnly = false;
+                gridActive.BeginEdit(false);
+            }
+            KeyEventArgs e = new KeyEventArgs(GlobalKeyboardHook.KeysFromScanCode(scancode));
+            if (pressRelease == 1)
+                gkh_LorvarioKeyDown(this, e, scancode, 0);
+            else
+                gkh_LorvarioKeyUp(this, e, scancode, GlobalKeyboardHook.LLKHF_UP);
+            CommitRecordedRow(this, e, scancode, 0);
+        }
+
+        /// <summary>
+        /// Runs after each recorded stroke. A key element started in the grid's empty last row
+        /// makes that row a real one at its first change on Windows; Mono keeps it the empty row
+        /// until the edit ends (and then moves to the new empty row), so the edit is ended here and
+        /// begun again on the same row.
+        /// </summary>
+        private void CommitRecordedRow(object sender, KeyEventArgs e, int scancode, int flags)
+        {
+            DataGridViewRow row = gridActive.CurrentRow;
+            if (row != null && row.IsNewRow && row.Cells[1].Tag != null && gridActive.EndEdit())
+            {
+                gridActive.CurrentCell = gridActive[1, row.Index];
+                gridActive.BeginEdit(false);
+            }
+        }
+
+        private void EnableOnScreen(bool enable)
+        {
+            if (OSKeyboard != null && !OSKeyboard.IsDisposed)
+                OSKeyboard.Enabled = enable;
+        }
+
+        private OnScreenKeyboard GetOSKeyboardForm()
+        {
+            return OSKeyboard;
+        }
+
+        private AdditionalInput GetAdditionalInputForm()
+        {
+            return frmAddInput;
+        }
+
+        private bool IsNoviceMode()
+        {
+            return guiMode == GUIMode.Novice || GuiMode == GUIMode.Novice_h;
+        }
+
+        private bool IsHardwareMode()
+        {
+            return guiMode == GUIMode.Hardware || guiMode == GUIMode.HardwareOnly || guiMode == GUIMode.Novice_h ||
+                   guiMode == GUIMode.Advanced_h || guiMode == GUIMode.Backend || guiMode == GUIMode.Frontend;
+        }
+
+        /// <summary>
+        /// Fills a function element from its scriplet: one ScripletFunc a method (the methods in
+        /// the Novice modes, the hwmethods otherwise) with each parameter's default value, and the
+        /// description. showParams also shows the parameters on the Function tab.
+        /// </summary>
+        private void LoadScriptletTimeDelay(ref MacroElement me, bool showParams, ref List<string> errors)
+        {
+            bool novice = IsNoviceMode();
+            me.Functions.Clear();
+            foreach (Section section in me.Scriplet.sections)
+            {
+                foreach (Method meth in novice ? section.methods : section.hwmethods)
+                {
+                    ScripletFunc fnc = new ScripletFunc();
+                    fnc.FuncName = meth.name;
+                    foreach (Parameter param in meth.parameters)
+                    {
+                        FuncParam fp = new FuncParam();
+                        fp.ParamIndex = param.order;
+                        fp.ParamVal = param.val;
+                        fnc.FuncParams.Add(fp);
+                    }
+                    me.Functions.Add(fnc);
+                }
+            }
+            if (me.Functions.Count == 0)
+                errors.Add("'" + me.Scriplet.macroname + "' has no " + (novice ? "methods" : "hwmethods") + " for this mode.");
+
+            ModifyFunctionMacroElement(ref me);
+            if (showParams)
+                ShowFunctionParameters(me);
+        }
+
+        // The description and text of a function element: its name and parameter values, e.g. Delay[500].
+        private void ModifyFunctionMacroElement(ref MacroElement me)
+        {
+            List<string> values = new List<string>();
+            foreach (ScripletFunc fnc in me.Functions)
+                foreach (FuncParam fp in fnc.FuncParams)
+                    values.Add(fp.ParamVal);
+            me.Description = me.Scriplet.macroname + "[" + string.Join(", ", values) + "]";
+            me.Text = me.Description;
+        }
+
+        /// <summary>
+        /// Lists the scriplets of the Macros folder that this mode allows; choosing one adds it.
+        /// </summary>
+        private void buttonFunctions_Click(object sender, EventArgs e)
+        {
+            functionMenu = new ContextMenuStrip();
+            string folder = Path.Combine(MW.STARTDIR, MW.MACROS_FOLDER);
+            if (Directory.Exists(folder))
+            {
+                string[] files = Directory.GetFiles(folder, "*.xml");
+                Array.Sort(files);
+                foreach (string file in files)
+                {
+                    Scriplet scriplet = ObjectXMLSerializer<Scriplet>.Load(file);
+                    if (IsHardwareMode() ? scriplet.HWMacroAllowed : scriplet.SWMacroAllowed)
+                        functionMenu.Items.Add(scriplet.macroname, null, (s, a) => AddFunctionElement(scriplet));
+                }
+            }
+            functionMenu.Show(buttonFunctions, new Point(0, buttonFunctions.Height));
+        }
+
+        private void AddFunctionElement(Scriplet scriplet)
+        {
+            if (ContainsWholeKeyMacro())
+            {
+                MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            MacroElement me = new MacroElement();
+            me.isFunctionMacro = true;
+            me.Scriplet = scriplet;
+            List<string> errors = new List<string>();
+            LoadScriptletTimeDelay(ref me, true, ref errors);
+            if (errors.Count > 0)
+            {
+                MessageBox.Show(this, string.Join(Environment.NewLine, errors), scriplet.macroname, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            AddToMacroList(gridActive.Name, me, -1);
+            int row = gridActive.Rows.Add("Func", me.Description);
+            gridActive.Rows[row].Cells[1].Tag = me;
+            showingElement = true;
+            gridActive.CurrentCell = gridActive[1, row];
+            showingElement = false;
+            MacroUpdateTrigger();
+        }
+
+        /// <summary>
+        /// Shows a function's parameters, each in the controls its GUIControl names: SpinN is
+        /// numericUpDownN, TextN is textBoxN, String1/String2 are the wide text boxes; lbltitleN and
+        /// labelUnitN label slot N, and the control's Tag holds the parameter's name. Null hides them.
+        /// </summary>
+        private void ShowFunctionParameters(MacroElement me)
+        {
+            showingElement = true;
+            foreach (Control c in panelScriptlet.Controls)
+                c.Visible = false;
+            groupBoxFunction.Text = (me == null) ? "Add Function" : me.Scriplet.macroname;
+            labelScrDesc.Text = (me == null) ? "" : me.Scriplet.display;
+
+            if (me != null)
+            {
+                foreach (Section section in me.Scriplet.sections)
+                    foreach (Method meth in IsNoviceMode() ? section.methods : section.hwmethods)
+                        foreach (Parameter param in meth.parameters)
+                            ShowFunctionParameter(me, meth, param);
+            }
+            btnPaste.Visible = groupBoxFunction.Text.Contains("Mouse Absolute");
+            showingElement = false;
+        }
+
+        private void ShowFunctionParameter(MacroElement me, Method meth, Parameter param)
+        {
+            string kind = param.GUIControl.TrimEnd("0123456789".ToCharArray());
+            string slot = param.GUIControl.Substring(kind.Length);
+            string value = "";
+            foreach (ScripletFunc fnc in me.Functions)
+                if (fnc.FuncName == meth.name)
+                    foreach (FuncParam fp in fnc.FuncParams)
+                        if (fp.ParamIndex == param.order)
+                            value = fp.ParamVal;
+
+            Control input;
+            if (kind == "Spin")
+            {
+                NumericUpDown nud = (NumericUpDown)panelScriptlet.Controls["numericUpDown" + slot];
+                nud.Minimum = param.min;
+                nud.Maximum = param.max;
+                decimal number;
+                nud.Value = decimal.TryParse(value, out number) ? Math.Max(param.min, Math.Min(param.max, number)) : param.min;
+                input = nud;
+            }
+            else
+            {
+                input = panelScriptlet.Controls[kind == "Text" ? "textBox" + slot : (slot == "2" ? "txtFunctionText2" : "txtFunctionText")];
+                input.Text = (value ?? "").Trim('"');
+            }
+            input.Tag = param.name;
+            input.Visible = true;
+
+            Control title = panelScriptlet.Controls["lbltitle" + slot];
+            title.Text = param.title;
+            title.Visible = true;
+            Control unit = panelScriptlet.Controls["labelUnit" + slot];
+            unit.Text = param.unit;
+            unit.Visible = true;
+        }
+
+        private void FuncNumericUpDown_ValueChanged(object sender, EventArgs e)
+        {
+            NumericUpDown nud = (NumericUpDown)sender;
+            UpdateFunctionParam(nud.Tag, ((int)nud.Value).ToString());
+        }
+
+        private void FuncTextBox_TextChanged(object sender, EventArgs e)
+        {
+            TextBox tb = (TextBox)sender;
+            UpdateFunctionParam(tb.Tag, tb.Text);
+        }
+
+        // A value typed into the spin box counts once the box is entered or left.
+        private void numericUpDown_Enter(object sender, EventArgs e)
+        {
+            FuncNumericUpDown_ValueChanged(sender, e);
+        }
+
+        private void numericUpDown_Leave(object sender, EventArgs e)
+        {
+            FuncNumericUpDown_ValueChanged(sender, e);
+        }
+
+        // Stores a parameter value in the function element of the current row, matched as in
+        // txtFunctionText_TextChanged, and shows the new description.
+        private void UpdateFunctionParam(object paramname, string value)
+        {
+            MacroElement macro = CurrentRowElement();
+            if (showingElement || paramname == null || macro == null || !macro.isFunctionMacro)
+                return;
+
+            bool updated = false;
+            foreach (Section section in macro.Scriplet.sections)
+                foreach (Method meth in IsNoviceMode() ? section.methods : section.hwmethods)
+                    foreach (Parameter param in meth.parameters)
+                        if (param.name.Equals(paramname.ToString()))
+                            foreach (ScripletFunc fnc in macro.Functions)
+                                if (fnc.FuncName == meth.name)
+                                    foreach (FuncParam fnp in fnc.FuncParams)
+                                        if (fnp.ParamIndex == param.order && fnp.ParamVal != value)
+                                        {
+                                            fnp.ParamVal = value;
+                                            updated = true;
+                                        }
+            if (!updated)
+                return;
+
+            ModifyFunctionMacroElement(ref macro);
+            gridActive[1, gridActive.CurrentCell.RowIndex].Value = macro.Description;
+            gridActive.Refresh();
+            MacroUpdateTrigger();
         }
 
     }

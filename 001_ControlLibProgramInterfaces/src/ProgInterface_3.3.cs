@@ -5,13 +5,105 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using ControlLib.Control_Interface;
-using ControlLib.MacroFunctions;
-using MW3Lib;
+using MWLib;
 
 namespace ControlLib.ProgramInterfaces
 {
     public partial class ProgInterface_3 : Form, iProgram
     {
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Disposes the form's components together with the form.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.TabControl tabControlMacroType;
+        private System.Windows.Forms.TabPage tabPageText;
+        private System.Windows.Forms.TextBox textBoxTextMode;
+        private System.Windows.Forms.Label labelTextModeDesc;
+        private System.Windows.Forms.TabPage tabPageKeystrokes;
+        private System.Windows.Forms.CheckBox chkAdditional;
+        private System.Windows.Forms.Button btnRecord;
+        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.NumericUpDown numericUpDownDelay;
+        private System.Windows.Forms.Button btnRemoveDelays;
+        private System.Windows.Forms.CheckBox chkTimeDelays;
+        private System.Windows.Forms.CheckBox chkOnScreen;
+        private System.Windows.Forms.Panel panelRecPauseRB;
+        private System.Windows.Forms.RadioButton rbRecord;
+        private System.Windows.Forms.RadioButton rbPause;
+        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.Windows.Forms.Label labelRecordstatus;
+        private System.Windows.Forms.CheckBox checkBoxMakeBreak;
+        private System.Windows.Forms.Label labelKeystrokesDesc;
+        private System.Windows.Forms.TabPage tabPageShortcut;
+        private System.Windows.Forms.Button buttonBrowseDir;
+        private System.Windows.Forms.GroupBox groupBoxURL;
+        private System.Windows.Forms.ComboBox comboBoxBrowsers;
+        private System.Windows.Forms.Label labelDefBrowser;
+        private System.Windows.Forms.RadioButton radioButtonSpecificBrowser;
+        private System.Windows.Forms.RadioButton radioButtonDefaultBrowser;
+        private System.Windows.Forms.Button buttonBrowseFile;
+        private System.Windows.Forms.TextBox textBoxShortcut;
+        private System.Windows.Forms.Label labelshortcutDesc;
+        private System.Windows.Forms.TabPage tabPageFunction;
+        private System.Windows.Forms.Button buttonFunctions;
+        private System.Windows.Forms.GroupBox groupBoxFunction;
+        private System.Windows.Forms.Panel panelScriptlet;
+        private System.Windows.Forms.NumericUpDown numericUpDown6;
+        private System.Windows.Forms.NumericUpDown numericUpDown5;
+        private System.Windows.Forms.Button btnPaste;
+        private System.Windows.Forms.TextBox txtFunctionText2;
+        private System.Windows.Forms.Label labelUnit6;
+        private System.Windows.Forms.Label lbltitle6;
+        private System.Windows.Forms.Label labelUnit5;
+        private System.Windows.Forms.Label lbltitle5;
+        private System.Windows.Forms.TextBox txtFunctionText;
+        private System.Windows.Forms.NumericUpDown numericUpDown4;
+        private System.Windows.Forms.NumericUpDown numericUpDown2;
+        private System.Windows.Forms.Label labelUnit4;
+        private System.Windows.Forms.NumericUpDown numericUpDown1;
+        private System.Windows.Forms.Label labelUnit3;
+        private System.Windows.Forms.Label labelUnit2;
+        private System.Windows.Forms.Label labelUnit1;
+        private System.Windows.Forms.TextBox textBox4;
+        private System.Windows.Forms.NumericUpDown numericUpDown3;
+        private System.Windows.Forms.TextBox textBox2;
+        private System.Windows.Forms.TextBox textBox1;
+        private System.Windows.Forms.Label lbltitle4;
+        private System.Windows.Forms.Label lbltitle3;
+        private System.Windows.Forms.Label lbltitle2;
+        private System.Windows.Forms.Label lbltitle1;
+        private System.Windows.Forms.TextBox textBox3;
+        private System.Windows.Forms.Label labelScrDesc;
+        private System.Windows.Forms.Label labelFunctionDesc;
+        private System.Windows.Forms.GroupBox groupBoxMacros;
+        private System.Windows.Forms.SplitContainer splitContainer1;
+        private System.Windows.Forms.DataGridView gridPress;
+        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
+        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private System.Windows.Forms.DataGridView gridRelease;
+        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
+        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn4;
+        private System.Windows.Forms.Button buttonSave;
+        private System.Windows.Forms.Button buttonCancel;
+        private System.Windows.Forms.Button buttonDelSelected;
+        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Label label2;
+        private System.ComponentModel.BackgroundWorker backgroundWorker1;
+        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Timer timer2;
+
         /// <summary>
         /// Builds all controls, with layout suspended until every property and handler is set.
         /// </summary>

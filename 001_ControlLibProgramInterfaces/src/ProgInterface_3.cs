@@ -7,12 +7,581 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using MWLib;
+using MWLib.SPC;
+using ControlLib.Control_Interface;
 using Microsoft.Win32;
 
 namespace ControlLib.ProgramInterfaces
 {
     public partial class ProgInterface_3 : Form, iProgram
     {
+        private Macro mac_press;
+        private Macro mac_release;
+        // The macros as the host handed them in; they are given back when the dialog is not saved.
+        private Macro pressIn;
+        private Macro releaseIn;
+        private GUIMode guiMode;
+        private MWLib.App P_App;
+        private Layer P_Layer;
+        private MWLib.RecordingMode RecordMode = MWLib.RecordingMode.New;
+
+        private DataGridView gridActive;
+        private DataGridView dgwDragged;
+        private GlobalKeyboardHook gkh;
+        private MacroElement MLTimeDelay = new MacroElement();
+        // The release element that make/break separation moves upstrokes into.
+        private MacroElement makeBreakElement;
+        // Set while an element is put into the controls of its tab, so their change handlers leave
+        // the element alone.
+        private bool showingElement;
+        private ContextMenuStrip functionMenu;
+
+        private bool MakeBreakSepActive;
+        private bool RecordTimeDelays;
+        private bool showAdditionalInput;
+        private bool showOSKeyboard;
+        private bool enterkeycontrol;
+        private bool userpause;
+        private bool autoDnUp;
+        private bool ignoreWin;
+        private bool ignoreAlt;
+
+        private int rowIndexFromMouseDown = -1;
+        private int rowIndexOfItemUnderMouseToDrop = -1;
+        private int rowCurrent = -1;
+        private int currentTab;
+        private int lastbrowserselected;
+        private int lastcode = -1;
+        private int first;
+        private int lastscancodedown;
+        private Keys lastDown = Keys.None;
+        private Keys moddown = Keys.None;
+        private Rectangle dragBoxFromMouseDown;
+        private System.Threading.Timer timerDrawLine;
+
+        private OnScreenKeyboard OSKeyboard;
+        private Point OSKeyboardWindLastLoc;
+        private Size OSKeyboardWindLastSize;
+        private AdditionalInput frmAddInput;
+        private Point AdditionalWindLastLoc;
+        private Size AdditionalWindLastSize;
+
+        public event EventHandler MacroChanged;
+
+        /// <summary>
+        /// Opens the editor on a key's press and release macros (either may be null) for the app,
+        /// layer and editor mode given. The dialog edits copies: after Save, Mac_press and
+        /// Mac_release hold the edited macros; otherwise they are the ones handed in.
+        /// </summary>
+        public ProgInterface_3(Macro press, Macro release, MWLib.App app, Layer layer, GUIMode mode)
+        {
+            InitializeComponent();
+
+            pressIn = press;
+            releaseIn = release;
+            mac_press = ObjectCopier.Clone(press);
+            mac_release = ObjectCopier.Clone(release);
+            P_App = app;
+            P_Layer = layer;
+            guiMode = mode;
+
+            labelTextModeDesc.Text = "Type the text the key types.";
+            labelKeystrokesDesc.Text = "Press Record and type: each key's down (↓) and up (↑) stroke is recorded. Press Pause to stop. While paused, double-click a Keys row to edit it with Backspace, Delete and the arrow keys.";
+            labelshortcutDesc.Text = "Type, drop or browse for a file, a folder or a web address (URL) for the key to open.";
+            labelFunctionDesc.Text = "Press Show Functions and choose one; then set its values below.";
+
+            // The grids stay read-only until a recording or an edit begins, which sets the grid's
+            // ReadOnly to false; Mono keeps the designer's column flags, so the description
+            // columns are opened here to let that edit begin.
+            dataGridViewTextBoxColumn2.ReadOnly = false;
+            dataGridViewTextBoxColumn4.ReadOnly = false;
+
+            MacroChanged += MacroUpdated;
+            gridPress.CellFormatting += dataGridView_CellFormatting;
+            CreateTimeDelayMacroElement();
+            gridActive = gridPress;
+            LoadMacros();
+            LoadBrowsers();
+            timer1.Start();
+        }
+
+        public Macro Mac_press
+        {
+            get { return mac_press; }
+            set { mac_press = value; }
+        }
+
+        public Macro Mac_release
+        {
+            get { return mac_release; }
+            set { mac_release = value; }
+        }
+
+        public GUIMode GuiMode
+        {
+            get { return guiMode; }
+            set { guiMode = value; }
+        }
+
+        /// <summary>
+        /// Rebuilds both grids from the macros: one row per element (type, description) with the
+        /// element in Cells[1].Tag, and the grid's empty row last.
+        /// </summary>
+        private void LoadMacros()
+        {
+            showingElement = true;
+            FillGrid(gridPress, mac_press);
+            FillGrid(gridRelease, mac_release);
+            showingElement = false;
+        }
+
+        private void FillGrid(DataGridView grid, Macro macro)
+        {
+            grid.Rows.Clear();
+            if (macro == null)
+                return;
+            foreach (MacroElement me in macro.MacroElements)
+            {
+                int row = grid.Rows.Add(ElementType(me), me.Description);
+                grid.Rows[row].Cells[1].Tag = me;
+            }
+        }
+
+        private static string ElementType(MacroElement me)
+        {
+            if (me.isKeycaptureMacro)
+                return "Keys";
+            if (me.isFunctionMacro)
+                return "Func";
+            if (me.isShortcutMacro)
+                return "Link";
+            return "Text";
+        }
+
+        /// <summary>
+        /// Adds an element to the press or release macro, by the grid's name; pos -1 appends. A
+        /// macro that was emptied to null is rebuilt with its state, App and Layer.
+        /// </summary>
+        private void AddToMacroList(string gridName, MacroElement me, int pos)
+        {
+            bool press = gridName.EndsWith("Press");
+            Macro macro = press ? mac_press : mac_release;
+            if (macro == null)
+            {
+                macro = new MWLib.Macro();
+                macro.MacroState = press ? MacroState.Press : MacroState.Release;
+                macro.App = P_App;
+                macro.Layer = P_Layer;
+                if (press)
+                    mac_press = macro;
+                else
+                    mac_release = macro;
+            }
+
+            if (pos == -1)
+                macro.MacroElements.Add(me);
+            else
+                macro.MacroElements.Insert(pos, me);
+        }
+
+        // Removes a grid row together with the element at the same index.
+        private void RemoveRowElement(DataGridView grid, int row)
+        {
+            Macro macro = (grid == gridPress) ? mac_press : mac_release;
+            if (macro != null && row < macro.MacroElements.Count)
+                macro.MacroElements.RemoveAt(row);
+            grid.Rows.RemoveAt(row);
+        }
+
+        // True when an element of this key's macros is a whole-key scriplet.
+        private bool ContainsWholeKeyMacro()
+        {
+            foreach (Macro macro in new Macro[] { mac_press, mac_release })
+            {
+                if (macro == null)
+                    continue;
+                foreach (MacroElement me in macro.MacroElements)
+                    if (me.Scriplet != null && me.Scriplet.wholekey)
+                        return true;
+            }
+            return false;
+        }
+
+        private MacroElement CurrentRowElement()
+        {
+            if (gridActive == null || gridActive.CurrentCell == null)
+                return null;
+            return gridActive[1, gridActive.CurrentCell.RowIndex].Tag as MacroElement;
+        }
+
+        private void MoveToLastRow()
+        {
+            gridActive.CurrentCell = gridActive[1, gridActive.RowCount - 1];
+        }
+
+        /// <summary>
+        /// Puts a text or shortcut into the element of the current row when it is of that kind,
+        /// else into a new element added at the end of the active grid. Empty text removes the
+        /// element with its row.
+        /// </summary>
+        private MacroElement UpdateRowElement(bool shortcut, string text, string description)
+        {
+            if (showingElement || gridActive == null)
+                return null;
+
+            MacroElement me = CurrentRowElement();
+            if (me != null && (shortcut ? !me.isShortcutMacro : !me.isTextMacro))
+                me = null;
+            if (me == null)
+            {
+                if (text.Length == 0)
+                    return null;
+                if (ContainsWholeKeyMacro())
+                {
+                    MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return null;
+                }
+                me = new MacroElement();
+                me.isShortcutMacro = shortcut;
+                me.isTextMacro = !shortcut;
+                AddToMacroList(gridActive.Name, me, -1);
+                int newRow = gridActive.Rows.Add(ElementType(me), "");
+                gridActive.Rows[newRow].Cells[1].Tag = me;
+                showingElement = true;
+                gridActive.CurrentCell = gridActive[1, newRow];
+                showingElement = false;
+            }
+
+            int row = gridActive.CurrentCell.RowIndex;
+            me.Text = text;
+            me.Description = description;
+            if (text.Length == 0)
+            {
+                showingElement = true;
+                RemoveRowElement(gridActive, row);
+                showingElement = false;
+            }
+            else
+                gridActive[1, row].Value = description;
+            MacroUpdateTrigger();
+            return me;
+        }
+
+        /// <summary>
+        /// Shows an element in the controls of its tab and selects that tab.
+        /// </summary>
+        private void ShowElement(MacroElement me)
+        {
+            showingElement = true;
+            textBoxTextMode.Text = (me != null && me.isTextMacro) ? me.Text : "";
+            textBoxShortcut.Text = (me != null && me.isShortcutMacro) ? me.Text : "";
+            if (me != null)
+            {
+                if (me.isTextMacro)
+                    tabControlMacroType.SelectedTab = tabPageText;
+                else if (me.isShortcutMacro)
+                {
+                    tabControlMacroType.SelectedTab = tabPageShortcut;
+                    if (string.IsNullOrEmpty(me.WebBrowser))
+                        radioButtonDefaultBrowser.Checked = true;
+                    else
+                    {
+                        radioButtonSpecificBrowser.Checked = true;
+                        comboBoxBrowsers.Text = me.WebBrowser;
+                    }
+                }
+                else if (me.isFunctionMacro)
+                {
+                    tabControlMacroType.SelectedTab = tabPageFunction;
+                    ShowFunctionParameters(me);
+                }
+                else if (me.isKeycaptureMacro)
+                    tabControlMacroType.SelectedTab = tabPageKeystrokes;
+            }
+            showingElement = false;
+        }
+
+        private void textBoxTextMode_TextChanged(object sender, EventArgs e)
+        {
+            string text = textBoxTextMode.Text;
+            UpdateRowElement(false, text, "Text[" + text.Replace("\r\n", MW.ReturnStr).Replace("\t", MW.TabStr) + "]");
+        }
+
+        // Typing goes to the text box, so recording pauses (the hook would take the keys).
+        private void textBoxTextMode_Enter(object sender, EventArgs e)
+        {
+            if (btnRecord.Text == "Pause")
+                btnRecord_Click(this, null);
+        }
+
+        private void textBoxTextMode_MouseClick(object sender, MouseEventArgs e)
+        {
+            textBoxTextMode_Enter(sender, e);
+        }
+
+        private void textBoxTextMode_Leave(object sender, EventArgs e)
+        {
+
+        }
+
+        private void textBoxShortcut_TextChanged(object sender, EventArgs e)
+        {
+            string text = textBoxShortcut.Text;
+            // The browser choice is offered for web addresses only.
+            bool url = text.StartsWith("http://") || text.StartsWith("https://") || text.StartsWith("www.");
+            radioButtonDefaultBrowser.Visible = url;
+            radioButtonSpecificBrowser.Visible = url;
+
+            MacroElement me = UpdateRowElement(true, text, "Shortcut[" + text + "]");
+            if (me != null)
+                me.WebBrowser = (url && radioButtonSpecificBrowser.Checked) ? comboBoxBrowsers.Text : "";
+        }
+
+        private void textBoxShortcut_Enter(object sender, EventArgs e)
+        {
+            textBoxTextMode_Enter(sender, e);
+        }
+
+        private void textBoxShortcut_MouseClick(object sender, MouseEventArgs e)
+        {
+            textBoxTextMode_Enter(sender, e);
+        }
+
+        private void textBoxShortcut_Leave(object sender, EventArgs e)
+        {
+
+        }
+
+        private void textBoxShortcut_DragOver(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop) || e.Data.GetDataPresent(DataFormats.Text))
+                e.Effect = DragDropEffects.Copy;
+            else
+                e.Effect = DragDropEffects.None;
+        }
+
+        // A dropped file or folder (the first of several) or text becomes the shortcut.
+        private void textBoxShortcut_DragDrop(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+                textBoxShortcut.Text = ((string[])e.Data.GetData(DataFormats.FileDrop))[0];
+            else if (e.Data.GetDataPresent(DataFormats.Text))
+                textBoxShortcut.Text = (string)e.Data.GetData(DataFormats.Text);
+        }
+
+        private void buttonBrowseFile_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    textBoxShortcut.Text = dialog.FileName;
+            }
+        }
+
+        private void buttonBrowseDir_Click(object sender, EventArgs e)
+        {
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    textBoxShortcut.Text = dialog.SelectedPath;
+            }
+        }
+
+        // The installed web browsers, as registered for the Start menu.
+        private void LoadBrowsers()
+        {
+            foreach (RegistryKey root in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
+            {
+                using (RegistryKey key = root.OpenSubKey(@"SOFTWARE\Clients\StartMenuInternet"))
+                {
+                    if (key == null)
+                        continue;
+                    foreach (string browser in key.GetSubKeyNames())
+                        if (!comboBoxBrowsers.Items.Contains(browser))
+                            comboBoxBrowsers.Items.Add(browser);
+                }
+            }
+            comboBoxBrowsers.Enabled = false;
+        }
+
+        // The shortcut in the current row opens in the browser chosen, or in the default one.
+        private void UpdateShortcutBrowser()
+        {
+            comboBoxBrowsers.Enabled = radioButtonSpecificBrowser.Checked;
+            MacroElement me = CurrentRowElement();
+            if (showingElement || me == null || !me.isShortcutMacro)
+                return;
+            string browser = radioButtonSpecificBrowser.Checked ? comboBoxBrowsers.Text : "";
+            if (me.WebBrowser != browser)
+            {
+                me.WebBrowser = browser;
+                MacroUpdateTrigger();
+            }
+        }
+
+        private void radioButtonDefaultBrowser_CheckedChanged(object sender, EventArgs e)
+        {
+            UpdateShortcutBrowser();
+        }
+
+        private void radioButtonSpecificBrowser_CheckedChanged(object sender, EventArgs e)
+        {
+            UpdateShortcutBrowser();
+        }
+
+        private void comboBoxBrowsers_SelectedValueChanged(object sender, EventArgs e)
+        {
+            UpdateShortcutBrowser();
+        }
+
+        private void tabControlMacroType_Selecting(object sender, TabControlCancelEventArgs e)
+        {
+            // Keys are recorded on the Keystrokes tab only; leaving it pauses recording.
+            if (e.TabPage != tabPageKeystrokes && btnRecord.Text == "Pause")
+                btnRecord_Click(this, null);
+        }
+
+        private void tabControlMacroType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            MacroElement me = CurrentRowElement();
+            // On the Keystrokes tab a row without keys gives way to the empty last row, where
+            // recording starts a new element; the Function tab shows the current function only.
+            if (tabControlMacroType.SelectedTab == tabPageKeystrokes && !showingElement && gridActive != null &&
+                (me == null || !me.isKeycaptureMacro))
+                MoveToLastRow();
+            else if (tabControlMacroType.SelectedTab == tabPageFunction && (me == null || !me.isFunctionMacro))
+                ShowFunctionParameters(null);
+        }
+
+        private void dataGridView_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            DataGridView dgw = (DataGridView)sender;
+            if (dgw != gridActive)
+            {
+                // Recording goes to the active grid, so it pauses when the other grid is chosen.
+                if (btnRecord.Text == "Pause")
+                    btnRecord_Click(this, null);
+                if (gridActive.IsCurrentCellInEditMode)
+                    gridActive.EndEdit();
+                gridActive = dgw;
+            }
+            if (e.RowIndex >= 0)
+                ShowElement(dgw[1, e.RowIndex].Tag as MacroElement);
+        }
+
+        private void dataGridView_CurrentCellChanged(object sender, EventArgs e)
+        {
+            DataGridView dgw = (DataGridView)sender;
+            if (dgw != gridActive || dgw.CurrentCell == null || showingElement)
+                return;
+            ShowElement(dgw[1, dgw.CurrentCell.RowIndex].Tag as MacroElement);
+        }
+
+        // A Keys row is edited token by token in its cell (see dgw_keyDown).
+        private void dataGridView_CellMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            DataGridView dgw = (DataGridView)sender;
+            if (e.RowIndex < 0 || !MW.GridCellHasKeyMacro(dgw[1, e.RowIndex]))
+                return;
+            gridActive = dgw;
+            dgw.CurrentCell = dgw[1, e.RowIndex];
+            tabControlMacroType.SelectedTab = tabPageKeystrokes;
+            dgw.ReadOnly = false;
+            dgw.BeginEdit(false);
+        }
+
+        private void dataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            TextBox tb = e.Control as TextBox;
+            if (tb == null)
+                return;
+            tb.KeyDown -= dgw_keyDown;
+            tb.KeyPress -= dgw_keyPress;
+            tb.KeyDown += dgw_keyDown;
+            tb.KeyPress += dgw_keyPress;
+
+            // The cell shows the description; the editor works on the key tokens themselves.
+            MacroElement me = CurrentRowElement();
+            if (me != null && me.isKeycaptureMacro)
+            {
+                tb.Text = me.Text;
+                tb.SelectionStart = tb.Text.Length;
+            }
+        }
+
+        // A row with an element shows its description, whatever text an edit left in the cell
+        // (the editor itself gets the key tokens in dataGridView_EditingControlShowing).
+        private void dataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            DataGridView dgw = (DataGridView)sender;
+            if (e.ColumnIndex != 1 || e.RowIndex < 0)
+                return;
+            MacroElement me = dgw[1, e.RowIndex].Tag as MacroElement;
+            if (me != null)
+            {
+                e.Value = me.Description;
+                e.FormattingApplied = true;
+            }
+        }
+
+        private void gridPress_MouseWheel(object sender, MouseEventArgs e)
+        {
+
+        }
+
+        private void buttonDelSelected_Click(object sender, EventArgs e)
+        {
+            if (gridActive.IsCurrentCellInEditMode)
+                gridActive.EndEdit();
+
+            List<int> rows = new List<int>();
+            foreach (DataGridViewRow row in gridActive.SelectedRows)
+                if (!row.IsNewRow)
+                    rows.Add(row.Index);
+            if (rows.Count == 0)
+                return;
+
+            // Bottom-up, so the indexes still to go stay valid.
+            rows.Sort();
+            rows.Reverse();
+            foreach (int row in rows)
+            {
+                MacroElement me = gridActive[1, row].Tag as MacroElement;
+                if (me != null && me.Scriplet != null && me.Scriplet.wholekey &&
+                    MessageBox.Show(this, MW.WARN_WHOLEKEYMACRO_DELETE, "Whole-key Macro", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
+                    continue;
+                RemoveRowElement(gridActive, row);
+            }
+            MacroUpdateTrigger();
+        }
+
+        private void buttonSave_Click(object sender, EventArgs e)
+        {
+            if (gridActive.IsCurrentCellInEditMode)
+                gridActive.EndEdit();
+            DialogResult = DialogResult.OK;
+            Close();
+        }
+
+        private void buttonCancel_Click(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
+            Close();
+        }
+
+        private void ButtonInterface_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            KeyboardHookSetState(false, false);
+            CloseOSKeyboardCode();
+            CloseAdditional();
+            timer1.Stop();
+            if (DialogResult != DialogResult.OK)
+            {
+                mac_press = pressIn;
+                mac_release = releaseIn;
+            }
+        }
+
         /// <summary>
         /// Edits the key-macro text box one token at a time. The text is a run of key tokens, each
         /// followed by one '↑' or '↓' separator, and the i-th separator matches macro.ScanCodes[i].
