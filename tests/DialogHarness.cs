@@ -57,7 +57,7 @@ namespace Tests
         {
             MethodInfo method = typeof(ProgInterface_3).GetMethods(Members).First(m => m.Name == name && m.GetParameters().Length == args.Length);
             try { return method.Invoke(Form, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
         public void Click(string handler)
