@@ -497,8 +497,10 @@ namespace ControlLib.ProgramInterfaces
                 return;
             tb.KeyDown -= dgw_keyDown;
             tb.KeyPress -= dgw_keyPress;
+            tb.GotFocus -= EditorGotFocus;
             tb.KeyDown += dgw_keyDown;
             tb.KeyPress += dgw_keyPress;
+            tb.GotFocus += EditorGotFocus;
 
             // The cell shows the description; the editor works on the key tokens themselves.
             MacroElement me = CurrentRowElement();
@@ -507,6 +509,14 @@ namespace ControlLib.ProgramInterfaces
                 tb.Text = me.Text;
                 tb.SelectionStart = tb.Text.Length;
             }
+        }
+
+        // Mono selects the editor's whole text when it gets the focus, and the next recorded stroke
+        // would replace every token; the caret goes to the end instead, as BeginEdit(false) puts it.
+        private void EditorGotFocus(object sender, EventArgs e)
+        {
+            TextBox tb = (TextBox)sender;
+            tb.Select(tb.Text.Length, 0);
         }
 
         // A row with an element shows its description, whatever text an edit left in the cell
@@ -975,6 +985,11 @@ namespace ControlLib.ProgramInterfaces
             // receives its click. Each checkbox below is toggled by hand and the grid keeps the
             // edit.
             if (this.ActiveControl == rbPause)
+                return;
+
+            // The focus stays on the checkbox that opened a helper window while that window's
+            // input changes the current cell; only a click in this dialog is handled below.
+            if (Form.ActiveForm != this)
                 return;
 
             if (this.ActiveControl == checkBoxMakeBreak)
