@@ -1440,6 +1440,9 @@ namespace ControlLib.ProgramInterfaces
             int last = me.ScanCodes.Count - 1;
             if (me.ScanCodes[last][1] == 0)
             {
+                // An element holding only this upstroke (as after a delay row) keeps it.
+                if (last == 0)
+                    return;
                 if (rel == null)
                 {
                     rel = new MacroElement();
