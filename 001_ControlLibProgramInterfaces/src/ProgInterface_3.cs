@@ -989,7 +989,9 @@ namespace ControlLib.ProgramInterfaces
 
             // The focus stays on the checkbox that opened a helper window while that window's
             // input changes the current cell; only a click in this dialog is handled below.
-            if (Form.ActiveForm != this)
+            // Mono still delivers the click after a cancelled validation, so there is nothing to
+            // make up for there.
+            if (Form.ActiveForm != this || Type.GetType("Mono.Runtime") != null)
                 return;
 
             if (this.ActiveControl == checkBoxMakeBreak)
