@@ -138,6 +138,13 @@ namespace Tests
             return shown;
         }
 
+        public static void PumpUntil(Func<bool> done)
+        {
+            DateTime until = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < until)
+                Pump(10);
+        }
+
         public static void Pump(int ms = 0)
         {
             DateTime until = DateTime.Now.AddMilliseconds(ms);

@@ -165,7 +165,7 @@ namespace Tests
 
                 osk.Controls.OfType<CheckBox>().Single().Checked = true;
                 key(30).PerformClick();
-                Dialog.Pump(300);
+                Dialog.PumpUntil(() => d.Form.Mac_press != null && d.Form.Mac_press.MacroElements.Single().ScanCodes.Count == 2);
                 d.Get<CheckBox>("chkOnScreen").Checked = false;
                 Dialog.Pump();
                 Assert.Equal("a↓a↑", d.Form.Mac_press.MacroElements.Single().Text);
@@ -179,7 +179,7 @@ namespace Tests
                 osk.Controls.OfType<CheckBox>().Single().Checked = false;
                 foreach (int code in new[] { 42, 48, 48, 42 })
                     osk.Controls.OfType<System.Windows.Forms.Button>().First(b => (int)b.Tag == code).PerformClick();
-                Dialog.Pump(300);
+                Dialog.PumpUntil(() => d.Form.Mac_press.MacroElements.Single().ScanCodes.Count == 6);
                 Assert.Equal("a↓a↑<LShift>↓b↓b↑<LShift>↑", d.Form.Mac_press.MacroElements.Single().Text);
             }
         }
