@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using MWLib;
 using Xunit;
-using K = System.Windows.Forms.Keys;
 
 namespace Tests
 {
