@@ -77,7 +77,11 @@ namespace Tests
             Assert.Null(MW.GetDeviceName(1));
             Assert.Equal(2, MW.isMW2HWModeDev(1090));
             Assert.Equal(-1, MW.isMW2HWModeDev(1089));
-            Assert.Equal("SampleKeypad.png", MW.LookupDeviceImage(Path.Combine(MW.DEVDIRPATH, "SampleKeypad")));
+            string sampleFolder = Path.Combine(MW.DEVDIRPATH, "SampleKeypad");
+            string sampleImage = MW.LookupDeviceImage(sampleFolder);
+            Assert.Equal("SampleKeypad.png", sampleImage);
+            Assert.Equal(Path.Combine(sampleFolder, MW.IMAGESDIR, sampleImage), MW.ValidateImagePath(sampleFolder, sampleImage));
+            Assert.Equal(Path.Combine(sampleFolder, MW.IMAGESDIR, sampleImage), MW.ValidateImagePath2(sampleImage, sampleFolder));
             Assert.Null(MW.LookupDeviceImage(Path.Combine(MW.DEVDIRPATH, "None")));
 
             string devFolder = TestFiles.NewFolder();

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using MWLib;
 using MWLib.SPC;
@@ -66,7 +67,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UrlIsReachableOnlyWhenItAnswersWithSuccess()
+        public async Task UrlIsReachableOnlyWhenItAnswersWithSuccess()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -77,18 +78,28 @@ namespace Tests
             {
                 server.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 server.Start();
+                string[] paths = { "/ok", "/missing", "/ok", "/ok", "/missing" };
                 Thread serve = new Thread(() =>
                 {
-                    for (int i = 0; i < 2; i++)
+                    try
                     {
-                        HttpListenerContext ctx = server.GetContext();
-                        ctx.Response.StatusCode = ctx.Request.Url.AbsolutePath == "/ok" ? 200 : 404;
-                        ctx.Response.Close();
+                        for (int i = 0; i < paths.Length; i++)
+                        {
+                            HttpListenerContext ctx = server.GetContext();
+                            ctx.Response.StatusCode = ctx.Request.Url.AbsolutePath == "/ok" ? 200 : 404;
+                            ctx.Response.Close();
+                        }
                     }
+                    catch (Exception) { }
                 });
                 serve.Start();
-                Assert.True(MW.checkURL("http://127.0.0.1:" + port + "/ok"));
-                Assert.False(MW.checkURL("http://127.0.0.1:" + port + "/missing"));
+                // More checks of one host than its connection limit: each must answer at once.
+                foreach (string path in paths)
+                {
+                    Task<bool> check = Task.Run(() => MW.checkURL("http://127.0.0.1:" + port + path));
+                    Assert.Same(check, await Task.WhenAny(check, Task.Delay(10000)));
+                    Assert.Equal(path == "/ok", await check);
+                }
                 serve.Join(5000);
             }
             Assert.False(MW.checkURL("http://127.0.0.1:" + port + "/ok"));

@@ -1644,10 +1644,12 @@ namespace MWLib
             try
             {   
                 HttpWebResponse webResp = (HttpWebResponse)webReq.GetResponse();
+                webResp.Close();
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                (e as WebException)?.Response?.Close();
                 return false;
             }
         }
