@@ -42,10 +42,12 @@ namespace Tests
                 "\tHW.MouseMoveRelative(-5, 3)",
                 "\tIf x < 3 Then HW.insertDelay(10)",
                 "\tHW.SetSingleRGBBacklightLED(2, 0, 1, 255, 0, 16)",
+                "\tHW.SetFlashFrequency(9)",
+                "\tHW.insertDelay(10)",
                 "\tHW.Repeat()" };
             string line = "AA";
             MW.HWMacroToHex(code, "", ref line, -1, -1, xkd);
-            Assert.Equal("FB AA FD 19 F4 FB F5 03 F4 00 F5 00 FC 07 A5 02 00 01 FF 00 10 ", line);
+            Assert.Equal("FB AA FD 19 F4 FB F5 03 F4 00 F5 00 FC 07 A5 02 00 01 FF 00 10 FC 02 B4 09 FD 01 ", line);
 
             // Without a device the backlight call drops the whole line's codes.
             line = "AA";

@@ -149,6 +149,8 @@ namespace Tests
             Assert.False(MW.CompareMacros(url1, url2));
             Assert.True(MW.CompareMacros(new List<Macro> { press }, new List<Macro> { NewMacro("q", "q", MacroState.None, "a") }));
             Assert.False(MW.CompareMacros(new List<Macro> { press }, new List<Macro>()));
+            Assert.False(MW.CompareMacros(null, new List<Macro> { press }));
+            Assert.False(MW.CompareMacros(new List<Macro> { press }, null));
 
             Assert.False(MW.ContainsWholeKeyMacro(key));
             release.MacroElements[0].Scriplet = new Scriplet { wholekey = true };

@@ -96,6 +96,23 @@ namespace Tests
                 Assert.Equal("28u 48d", Codes(me));
                 d.Call("dgw_keyDown", tb, new KeyEventArgs(K.Right));
                 Assert.Equal(8, tb.SelectionStart);
+
+                // A caret inside the first token, and selections holding no separator or starting
+                // at 0, are edited too.
+                tb.SelectionStart = 1;
+                d.Call("dgw_keyDown", tb, new KeyEventArgs(K.Left));
+                Assert.Equal(0, tb.SelectionStart);
+                tb.Select(8, 1);
+                d.Call("dgw_keyDown", tb, new KeyEventArgs(K.Delete));
+                Assert.Equal("<Enter>↑↓", me.Text);
+                tb.Select(1, 5);
+                d.Call("dgw_keyDown", tb, new KeyEventArgs(K.Back));
+                Assert.Equal("<>↑↓", me.Text);
+                Assert.Equal("28u 48d", Codes(me));
+                tb.Select(0, 3);
+                d.Call("dgw_keyDown", tb, new KeyEventArgs(K.Back));
+                Assert.Equal("↓", me.Text);
+                Assert.Equal("48d", Codes(me));
             }
         }
 
@@ -206,12 +223,15 @@ namespace Tests
                 input.tabControl1.SelectedIndex = 2;
                 choices(2)[0].Checked = true;
                 apply.PerformClick();
+                choices(2)[16].Checked = true;   // Win-Minus (Zoom Out)
+                apply.PerformClick();
                 Dialog.Pump();
 
                 Assert.Equal(new[] {
                     "<LShift>↓h↓h↑<LShift>↑i↓i↑",
                     "<LAlt>↓<#0>↓<#0>↑<#1>↓<#1>↑<#6>↓<#6>↑<#9>↓<#9>↑<LAlt>↑",
-                    "<LCtrl>↓c↓c↑<LCtrl>↑" }, d.Form.Mac_press.MacroElements.Select(m => m.Text));
+                    "<LCtrl>↓c↓c↑<LCtrl>↑",
+                    "<LWin>↓-↓-↑<LWin>↑" }, d.Form.Mac_press.MacroElements.Select(m => m.Text));
                 Assert.Equal("", input.textBox1.Text);
                 Assert.False(choices(2)[0].Checked);
             }

@@ -105,6 +105,8 @@ namespace Tests
                 Assert.Contains("\t\tCase 3000 'Display", lines);
                 Assert.DoesNotContain("' Start Date: x [MWTAG20]", lines);
             }
+            // The template has a start date but no last update: the config overload adds one.
+            Assert.Single(fromConfig.FindAll(l => l.StartsWith("' Last Update: ") && l.EndsWith("[MWTAG21]")));
         }
 
         private static List<string> AppScript()

@@ -148,6 +148,14 @@ namespace Tests
             Legend legendBack = RoundTrip(legend);
             Assert.Equal("Copy", legendBack.Lines[0]);
             Assert.Equal("Key 1", legendBack.ButtonName);
+            legend.ApplyImage = true;
+            legend.KeyName = "Copy key";
+            Legend legendCopy = new Legend(legend);
+            Assert.True(legendCopy.ApplyImage);
+            Assert.Equal("Copy key", legendCopy.KeyName);
+            macro.WholeKeyMacro = true;
+            macro.WholeKeyMacroName = "Whole";
+            Assert.Equal("Whole", new Macro(macro).WholeKeyMacroName);
 
             DevItem item = RoundTrip(new DevItem("Pad", 1089, 7, 0, ""));
             Assert.Equal("Pad | ID: 7", item.Display);

@@ -1100,8 +1100,8 @@ namespace ControlLib.ProgramInterfaces
             shortcut[13] = "56, 15, 527, 568";              // ALT-TAB (Switch to other window)
             shortcut[14] = "56, 62, 574, 568";              // ALT-F4 (Close window)
             shortcut[15] = "219, 45, 557, 731";             // WIN-X (Windows mobility center)
-            shortcut[16] = "219, 13, 525, 731";             // WIN-  (Zoom Out)
-            shortcut[17] = "219, 12, 524, 731";             // WIN-+ (Zoom In)
+            shortcut[16] = "219, 12, 524, 731";             // WIN-  (Zoom Out)
+            shortcut[17] = "219, 13, 525, 731";             // WIN-+ (Zoom In)
             shortcut[18] = "219, 1, 513, 731";              // WIN-ESC (Zoom Off)
             // Three keys work the same way: 219, 42 and 31 are pressed, then 543, 554 and 731
             // release 31, 42 and 219 in reverse order.

@@ -625,7 +625,7 @@ namespace ControlLib.ProgramInterfaces
 
                 if (e.KeyCode == Keys.Back)
                 {
-                    if (selectionstart == 0) { return; }
+                    if (selectionstart == 0 && selectionlength == 0) { return; }
 
                     if (selectionlength == 0)
                     {
@@ -757,7 +757,7 @@ namespace ControlLib.ProgramInterfaces
                             }
                         }
 
-                        macro.ScanCodes.RemoveRange(UDCStart, CharCount);
+                        if (UDCStart != -1) { macro.ScanCodes.RemoveRange(UDCStart, CharCount); }
 
                         tbKeyMacro.Text = tbKeyMacro.Text.Remove(selectionstart, selectionlength);
                         tbKeyMacro.SelectionStart = selectionstart;
@@ -794,7 +794,7 @@ namespace ControlLib.ProgramInterfaces
                         }
                     }
 
-                    macro.ScanCodes.RemoveRange(UDCStart, CharCount);
+                    if (UDCStart != -1) { macro.ScanCodes.RemoveRange(UDCStart, CharCount); }
 
                     tbKeyMacro.Text = tbKeyMacro.Text.Remove(selectionstart, selectionlength);
                     tbKeyMacro.SelectionStart = selectionstart;
@@ -834,7 +834,7 @@ namespace ControlLib.ProgramInterfaces
 
                 else if (e.KeyCode == Keys.Left)
                 {
-                    if (selectionstart == 0) { return; }
+                    if (selectionstart < 2) { tbKeyMacro.SelectionStart = 0; return; }
                     // Assumes the caret sits on a token boundary. The character two places back is
                     // then the end of the previous token, and '>' marks a multi-character token to
                     // jump over as a whole.
@@ -882,7 +882,7 @@ namespace ControlLib.ProgramInterfaces
             {
                 // An element with empty text is removed only if it is key capture and the current
                 // cell is on the last grid row, or if it has no CustomMacro entries.
-                for (int i = 0; i < Mac_press.MacroElements.Count; i++)
+                for (int i = Mac_press.MacroElements.Count - 1; i >= 0; i--)
                 {
                     if (Mac_press.MacroElements[i].Text == String.Empty)
                     {
@@ -912,7 +912,7 @@ namespace ControlLib.ProgramInterfaces
 
             if (Mac_release != null)
             {
-                for (int i = 0; i < Mac_release.MacroElements.Count; i++)
+                for (int i = Mac_release.MacroElements.Count - 1; i >= 0; i--)
                 {
                     if (Mac_release.MacroElements[i].Text == String.Empty)
                     {
@@ -1254,6 +1254,8 @@ namespace ControlLib.ProgramInterfaces
             Indicator SI = (Indicator)obj;
 
             SI._g.DrawLine(SI._p, SI._x1, SI._y1, SI._x2, SI._y2);
+            SI._g.Dispose();
+            SI._p.Dispose();
         }
 
         private void FormatRowForDrag(DataGridView dgw,
@@ -1316,6 +1318,9 @@ namespace ControlLib.ProgramInterfaces
             }
             else
                 dgw.Invalidate();
+            // Not handed to the drag line, so released here.
+            myGraphics.Dispose();
+            myPen.Dispose();
         }
 
         #endregion
@@ -1663,15 +1668,26 @@ namespace ControlLib.ProgramInterfaces
                 // X = 120 and Y = 45.
                 if (m_text.Substring(0, 10) == "MW3 Mouse:")
                 {
-                    //get coords from clipboard
-                    int startindex = m_text.IndexOf(":") + 2;
-                    int middleindex = m_text.IndexOf(",");
-                    string x = m_text.Substring(startindex, (middleindex - startindex));
-                    middleindex += 2;
-                    string y = m_text.Substring(middleindex, (m_text.Length - middleindex));
+                    try
+                    {
+                        //get coords from clipboard
+                        int startindex = m_text.IndexOf(":") + 2;
+                        int middleindex = m_text.IndexOf(",");
+                        string x = m_text.Substring(startindex, (middleindex - startindex));
+                        middleindex += 2;
+                        string y = m_text.Substring(middleindex, (m_text.Length - middleindex));
 
-                    numericUpDown1.Value = Convert.ToInt64(x);
-                    numericUpDown2.Value = Convert.ToInt64(y);
+                        // Both values are read and Y's range checked before X is set, so wrong
+                        // data changes neither.
+                        decimal xv = Convert.ToInt64(x), yv = Convert.ToInt64(y);
+                        if (yv < numericUpDown2.Minimum || yv > numericUpDown2.Maximum) { throw new ArgumentOutOfRangeException("y"); }
+                        numericUpDown1.Value = xv;
+                        numericUpDown2.Value = yv;
+                    }
+                    catch (Exception ex) when (ex is ArgumentOutOfRangeException || ex is FormatException || ex is OverflowException)
+                    {
+                        MessageBox.Show("Missing/wrong data in clipboard. Copy coordinates from the Mouse Button/Cursor Utility.", "Mouse Absolute", MessageBoxButtons.OK);
+                    }
                 }
                 else
                     MessageBox.Show("Missing/wrong data in clipboard. Copy coordinates from the Mouse Button/Cursor Utility.", "Mouse Absolute", MessageBoxButtons.OK);

@@ -69,6 +69,8 @@ namespace MWLib
             ButtonName = m.ButtonName;
             KeyWidth = m.KeyWidth;
             KeyHeight = m.KeyHeight;
+            KeyName = m.KeyName;
+            ApplyImage = m.ApplyImage;
             KeyCapType = m.KeyCapType;
         }
 

@@ -1300,7 +1300,7 @@ namespace MWLib
                 lines.RemoveAt(lastupdate);
                 lines.Insert(lastupdate, @"' Last Update: " + updatetime.ToString() + @" [MWTAG21]");
             }
-            else if (startdate == -1 && endRaw > -1)
+            else if (lastupdate == -1 && endRaw > -1)
                 lines.Insert(endRaw, @"' Last Update: " + updatetime.ToString() + @" [MWTAG21]");
 
             // if the current file does not have all the check statements - add them in now otherwise skip this step
@@ -2445,6 +2445,8 @@ namespace MWLib
             bool isequal = true;
             if ((m1 == null) && (m2 == null))
                 return true;
+            else if ((m1 == null) || (m2 == null))
+                return false;
 
             // Only element Text is compared, pairwise by position.
             if (m1.Count() != m2.Count())
@@ -2586,6 +2588,7 @@ namespace MWLib
             Form about = new AboutBox();
             ((AboutBox)about).AppMoreInfo += s;
             about.ShowDialog((IWin32Window)parentForm);
+            about.Dispose();
         }
 
         //==============================================
@@ -3858,7 +3861,7 @@ namespace MWLib
                         else if (matchStr1 == "SetFlashFrequency")
                         {
                             byte val = Convert.ToByte(Util.CleanInput(scongs[0]));
-                            hexstr += "FC 02 B4 " + Util.BinToHex(val);
+                            hexstr += "FC 02 B4 " + Util.BinToHex(val) + " ";
                         }
                         else if (matchStr1 == "SetSingleBacklightLED")
                         {

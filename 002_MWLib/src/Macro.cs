@@ -30,6 +30,7 @@ namespace MWLib
             this.MacroState = m.MacroState;
             MacroElements = m.MacroElements;
             WholeKeyMacro = m.WholeKeyMacro;
+            WholeKeyMacroName = m.WholeKeyMacroName;
             Hex = m.Hex;
         }
 
