@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // M1: reading a device configuration into report tables and classifying input reports.
+    // Reading a device configuration into report tables and classifying input reports.
     public class DeviceConfigTests
     {
         public static Device LoadSample()

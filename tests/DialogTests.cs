@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // C1, C2, C8, C10, C11: the macro editor opened on a key's macros, edited and saved.
+    // The macro editor opened on a key's macros, edited and saved.
     public class DialogTests
     {
         [Fact]
@@ -22,7 +22,7 @@ namespace Tests
                 Assert.Equal("a↓a↑", ((MacroElement)d.Release[1, 0].Tag).Text);
                 Assert.True(d.Press.Rows[1].IsNewRow);
 
-                // C2: typing on the Text tab edits the current row's text element.
+                // Typing on the Text tab edits the current row's text element.
                 d.Select(d.Press, 0);
                 d.Get<TextBox>("textBoxTextMode").Text = "Hello World";
                 Assert.Equal(new[] { "Text[Hello World]" }, d.Rows(d.Press));

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // M10, M14: hardware encoding of macros, and the text helpers.
+    // Hardware encoding of macros, and the text helpers.
     public class EncodingTests
     {
         private static MacroElement Keys(params int[] codes)

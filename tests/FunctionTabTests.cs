@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // C9: the Function tab lists the Macros scriplets, adds one and edits its parameters.
+    // The Function tab lists the Macros scriplets, adds one and edits its parameters.
     public class FunctionTabTests
     {
         private static MacroElement AddFunction(Dialog d, string name)

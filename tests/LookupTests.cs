@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // M6-M9: devices, keys and their macros; installed device files; user settings.
+    // Devices, keys and their macros; installed device files; user settings.
     public class LookupTests
     {
         private static XKDevice Device(int pid, int uid, int devId)

@@ -6,7 +6,7 @@ using K = System.Windows.Forms.Keys;
 
 namespace Tests
 {
-    // C3-C7: recording key strokes through the keyboard hook, the on-screen keyboard and the
+    // Recording key strokes through the keyboard hook, the on-screen keyboard and the
     // additional-input window; editing the recorded tokens.
     public class RecordingTests
     {

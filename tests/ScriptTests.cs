@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // M2-M5: script files, templates, app/layer blocks and error repair.
+    // Script files, templates, app/layer blocks and error repair.
     public class ScriptTests
     {
         private static XKDevice ScriptDevice(string folder, string source)

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    // M11-M13, M15, M16: logging, the About box, URL checks, serialization and grid-row checks.
+    // Logging, the About box, URL checks, serialization and grid-row checks.
     public class ServiceTests
     {
         [Fact]
