@@ -18,13 +18,10 @@ namespace ControlLib.ProgramInterfaces
     {
         private void gkh_LorvarioKeyDown(object sender, System.Windows.Forms.KeyEventArgs e, int scancode, int flags)
         {
-            bool kp = false;
-            bool kd = false;
-
             // kd and kp are fixed per handler, here as a press, so every later branch that tests
             // them is decided at this point.
-            kp = false;
-            kd = true;
+            bool kp = false;
+            bool kd = true;
 
             // Repeated key-down events for a held key carry the same KeyCode. lastDown is cleared
             // on key-up, so a held key records a single press.
@@ -153,7 +150,7 @@ namespace ControlLib.ProgramInterfaces
             // kp is false in this handler, so moddown is always cleared here.
             if (kp)
             {
-                if ((int)_oldDown != 0)
+                if (_oldDown != Keys.None)
                 {
                     if (e.KeyCode != _oldDown)
                         moddown = _oldDown;
@@ -197,11 +194,9 @@ namespace ControlLib.ProgramInterfaces
             if (RecordTimeDelays && lastcode != xs && first == 1)
             {
                 string txt = numericUpDownDelay.Value.ToString();
-                MacroElement newdelay = null;
-                newdelay = new MacroElement();
                 // The delay element is built from MLTimeDelay. The spin box value goes into the
                 // first parameter and into the shown text, e.g. 500 gives "Delay[500]".
-                newdelay = ObjectCopier.Clone<MacroElement>(MLTimeDelay);
+                MacroElement newdelay = ObjectCopier.Clone(MLTimeDelay);
                 newdelay.Description = "Delay[" + txt + "]";
                 newdelay.Text = "Delay[" + txt + "]";
                 newdelay.Functions[0].FuncParams[0].ParamVal = txt;
@@ -222,7 +217,7 @@ namespace ControlLib.ProgramInterfaces
             first = 1;
             lastcode = xs;
 
-            DataGridViewCell celact = gridActive.CurrentCell; ;
+            DataGridViewCell celact = gridActive.CurrentCell;
 
             // Keys are recorded only while a grid cell is being edited. Without an editing TextBox
             // the event is dropped and not marked handled.
@@ -247,7 +242,7 @@ namespace ControlLib.ProgramInterfaces
                 MacroElement me = null;
                 // A cell whose Tag holds a MacroElement is extended. Any other cell starts a new
                 // keycapture element.
-                if (celact.Tag != null && celact.Tag is MacroElement)
+                if (celact.Tag is MacroElement)
                 {
                     me = (MacroElement)celact.Tag;
                 }
@@ -261,8 +256,7 @@ namespace ControlLib.ProgramInterfaces
                         gridActive.CurrentCell.OwningRow.Cells[0].ErrorText = MW.ERR_WHOLEKEYMACRO_EXISTS;
                         if (kd)
                         {
-                            MessageBoxButtons buttons = MessageBoxButtons.OK;
-                            DialogResult resultb = MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", buttons,
+                            MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", MessageBoxButtons.OK,
                                 MessageBoxIcon.Warning);
                         }
                         return;
@@ -300,7 +294,6 @@ namespace ControlLib.ProgramInterfaces
                     // The +1 skips the arrow, so the caret sits after the token just inserted.
                     txtbox.SelectionStart = startsel + newmakestr.Length + 1;
                     txtbox.SelectionLength = 0;
-                    string[] partsold = oldtext.Split(new Char[] { '↓', '↑' });
                     int si = oldtext.Substring(startsel).Split(new Char[] { '↓', '↑' }).Length - 1;
 
                     string[] partsnew = txtbox.Text.Split(new Char[] { '↓', '↑' });
@@ -355,11 +348,8 @@ namespace ControlLib.ProgramInterfaces
                 return;
             }
 
-            bool kp = false;
+            bool kp = true;
             bool kd = false;
-
-            kp = true;
-            kd = false;
 
             // While ignoreWin is set, every key-up is dropped until the Left Windows key goes up.
             if (ignoreWin)
@@ -493,7 +483,7 @@ namespace ControlLib.ProgramInterfaces
 
             if (kp)
             {
-                if ((int)_oldDown != 0)
+                if (_oldDown != Keys.None)
                 {
                     if (e.KeyCode != _oldDown)
                         moddown = _oldDown;
@@ -532,9 +522,7 @@ namespace ControlLib.ProgramInterfaces
             if (RecordTimeDelays && first == 1)
             {
                 string txt = numericUpDownDelay.Value.ToString();
-                MacroElement newdelay = null;
-                newdelay = new MacroElement();
-                newdelay = ObjectCopier.Clone<MacroElement>(MLTimeDelay);
+                MacroElement newdelay = ObjectCopier.Clone(MLTimeDelay);
                 newdelay.Description = "Delay[" + txt + "]";
                 newdelay.Text = "Delay[" + txt + "]";
                 newdelay.Functions[0].FuncParams[0].ParamVal = txt;
@@ -591,7 +579,7 @@ namespace ControlLib.ProgramInterfaces
             {
 
                 MacroElement me = null;
-                if (celact.Tag != null && celact.Tag is MacroElement)
+                if (celact.Tag is MacroElement)
                 {
                     me = (MacroElement)celact.Tag;
                 }
@@ -606,8 +594,7 @@ namespace ControlLib.ProgramInterfaces
                         // message box.
                         if (kd)
                         {
-                            MessageBoxButtons buttons = MessageBoxButtons.OK;
-                            DialogResult resultb = MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", buttons,
+                            MessageBox.Show(this, MW.ERR_WHOLEKEYMACRO_EXISTS, "Whole-key Macro", MessageBoxButtons.OK,
                                 MessageBoxIcon.Warning);
                         }
                         return;
@@ -641,7 +628,6 @@ namespace ControlLib.ProgramInterfaces
                     }
                     txtbox.SelectionStart = startsel + newmakestr.Length + 1;
                     txtbox.SelectionLength = 0;
-                    string[] partsold = oldtext.Split(new Char[] { '↓', '↑' });
                     int si = oldtext.Substring(startsel).Split(new Char[] { '↓', '↑' }).Length - 1;
 
                     string[] partsnew = txtbox.Text.Split(new Char[] { '↓', '↑' });
@@ -692,12 +678,10 @@ namespace ControlLib.ProgramInterfaces
 
             // A Delay.xml in the Macros folder under MW.STARTDIR takes precedence. The scriplet
             // built below is used only when that file does not exist.
-            string path = Path.Combine(MW.STARTDIR, "Macros") + "\\" + "Delay.xml";
+            string path = Path.Combine(MW.STARTDIR, MW.MACROS_FOLDER) + "\\" + "Delay.xml";
 
             if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
             {
-                var testsc = ObjectXMLSerializer<Scriplet>.Load(path);
-                
                 MLTimeDelay.Scriplet = ObjectXMLSerializer<Scriplet>.Load(path);
                 var errors = new List<string>();
                 LoadScriptletTimeDelay(ref MLTimeDelay, false, ref errors);
@@ -770,7 +754,7 @@ namespace ControlLib.ProgramInterfaces
        
         private void chkTimeDelays_CheckedChanged(object sender, EventArgs e)
         {
-            RecordTimeDelays = (chkTimeDelays.Checked) ? true : false;
+            RecordTimeDelays = chkTimeDelays.Checked;
 
             if (RecordTimeDelays)
             {
@@ -881,7 +865,7 @@ namespace ControlLib.ProgramInterfaces
             LoadMacros();
             buttonSave.Enabled = true;
             buttonCancel.Text = "Cancel";
-            gridPress.CurrentCell = gridPress.CurrentCell = gridPress[1, gridPress.RowCount - 1];
+            gridPress.CurrentCell = gridPress[1, gridPress.RowCount - 1];
             this.Cursor = Cursors.Default;
         }
 
@@ -934,7 +918,7 @@ namespace ControlLib.ProgramInterfaces
 
         private void chkAdditional_CheckedChanged(object sender, EventArgs e)
         {
-            showAdditionalInput = (chkAdditional.Checked) ? true : false;
+            showAdditionalInput = chkAdditional.Checked;
             if (showAdditionalInput)
             {
                 ShowAdditionalCode();

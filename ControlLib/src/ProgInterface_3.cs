@@ -955,7 +955,7 @@ namespace ControlLib.ProgramInterfaces
             DataGridViewCell current = null;
             if (e.ColumnIndex > -1 && e.RowIndex > -1)
             {
-                current = (DataGridViewCell)clickedDataGridView[e.ColumnIndex, e.RowIndex];
+                current = clickedDataGridView[e.ColumnIndex, e.RowIndex];
             }
             else { return; }
 
@@ -1074,11 +1074,8 @@ namespace ControlLib.ProgramInterfaces
 
                 // Only rows whose column 1 holds a macro can be dragged.
                 DataGridViewCell cur = dgw[1, hit.RowIndex];
-                if (MW.GridRowHasMacro(cur))
-                {
-                    MacroElement macro = (MacroElement)cur.Tag;
-                }
-                else { return; }
+                if (!MW.GridRowHasMacro(cur))
+                { return; }
 
                 // A drag starts only once the pointer leaves the SystemInformation.DragSize box
                 // centred on the mouse-down point. This stops ordinary clicks from starting a
@@ -1117,8 +1114,6 @@ namespace ControlLib.ProgramInterfaces
             {
                 DataGridViewRow rowToMove = e.Data.GetData(
                     typeof(DataGridViewRow)) as DataGridViewRow;
-                DataGridViewRow rowToRemove =
-                    dgwDragged.Rows[rowIndexFromMouseDown] as DataGridViewRow;
 
                 // Rows and element lists are moved in step. The element leaves the source list at
                 // the drag index and enters the target list at the drop index.
@@ -1345,7 +1340,7 @@ namespace ControlLib.ProgramInterfaces
 
         private void checkBoxMakeBreak_CheckedChanged(object sender, EventArgs e)
         {
-            MakeBreakSepActive = checkBoxMakeBreak.Checked ? true : false;
+            MakeBreakSepActive = checkBoxMakeBreak.Checked;
         }
 
         private void timer1_Tick(object sender, EventArgs e)
@@ -1378,7 +1373,7 @@ namespace ControlLib.ProgramInterfaces
                 }
 
                 // If any exception occurs, the checkbox keeps its previous Enabled state.
-                checkBoxMakeBreak.Enabled = enableMakeBreak ? true : false;
+                checkBoxMakeBreak.Enabled = enableMakeBreak;
             }
             catch
             {
@@ -1412,10 +1407,9 @@ namespace ControlLib.ProgramInterfaces
 
         private void numericUpDown1_KeyUp(object sender, KeyEventArgs e)
         {
-            NumericUpDown numupdown = (NumericUpDown)sender;
             // Runs the value handler on every key release as well, not only when the value
             // changes.
-            FuncNumericUpDown_ValueChanged(numupdown, null);
+            FuncNumericUpDown_ValueChanged(sender, null);
         }
 
         private void txtFunctionText_TextChanged(object sender, EventArgs e)
@@ -1468,9 +1462,9 @@ namespace ControlLib.ProgramInterfaces
                                                             // ParamIndex. Updated is set only when the stored
                                                             // value actually changes, so an unchanged text
                                                             // raises no change event.
-                                                            if (fnp.ParamIndex == param.order && fnp.ParamVal != str.ToString())
+                                                            if (fnp.ParamIndex == param.order && fnp.ParamVal != str)
                                                             {
-                                                                fnp.ParamVal = str.ToString();
+                                                                fnp.ParamVal = str;
                                                                 Updated = true;
                                                             }
                                                         }
@@ -1496,9 +1490,9 @@ namespace ControlLib.ProgramInterfaces
                                                     {
                                                         foreach (FuncParam fnp in fnc.FuncParams)
                                                         {
-                                                            if (fnp.ParamIndex == param.order && fnp.ParamVal != str.ToString())
+                                                            if (fnp.ParamIndex == param.order && fnp.ParamVal != str)
                                                             {
-                                                                fnp.ParamVal = str.ToString();
+                                                                fnp.ParamVal = str;
                                                                 Updated = true;
                                                             }
                                                         }
@@ -1618,7 +1612,7 @@ namespace ControlLib.ProgramInterfaces
 
         private void chkOnScreen_CheckedChanged(object sender, EventArgs e)
         {
-            showOSKeyboard = chkOnScreen.Checked ? true : false;
+            showOSKeyboard = chkOnScreen.Checked;
 
             if (showOSKeyboard)
             {
