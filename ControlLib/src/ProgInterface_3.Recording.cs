@@ -59,63 +59,63 @@ namespace ControlLib.ProgramInterfaces
                 return;
             }
 
-            int xs = scancode;
+            int code = scancode;
 
             // Codes in the cases that add 128 end up above 255, e.g. 199 becomes 327. The other
             // listed cases keep their value. Codes above 255 are checked again in hardware mode
             // below.
-            switch (xs)
+            switch (code)
             {
                 case 199: // 7 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 200: // 8 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 201: // 9 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 203: // 4 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 205: // 6 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 207: // 1 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 208: // 2 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 209: // 3 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 210: // 0 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 211: // Delete (numpad) pressed when NumLock inactive
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 219: // Left Windows pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 157: // Right Control
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 220: // Right Windows pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 221: // Apps/Menu
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 184: // Right Alt
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 181: // Numratop Divided pressed
-                    xs = xs + 128;
+                    code = code + 128;
                     break;
                 case 183: // Printscreen pressed
-                    xs = xs + 128;
+                    code = code + 128;
                     break;
                 case 182: // Right Shift pressed
                     break;
@@ -142,10 +142,10 @@ namespace ControlLib.ProgramInterfaces
             }
 
             // 197 and 69 swap, so each one reads the other's entry in MW.scantochar.
-            if (xs == 197)
-                xs = 69; // Num Lock
-            else if (xs == 69)
-                xs = 197; // Break
+            if (code == 197)
+                code = 69; // Num Lock
+            else if (code == 69)
+                code = 197; // Break
 
             // kp is false in this handler, so moddown is always cleared here.
             if (kp)
@@ -160,13 +160,13 @@ namespace ControlLib.ProgramInterfaces
                 moddown = Keys.None;
 
             // Suspend Enter keydown processing until keyup
-            if ((xs == 156 || xs == 28 || xs == 412 || xs == 328 || xs == 336 || xs == 1 || xs == 15) & kd)
+            if ((code == 156 || code == 28 || code == 412 || code == 328 || code == 336 || code == 1 || code == 15) & kd)
             {
                 // The flag is cleared again by the matching key-up and by a delay insertion on
                 // key-down.
                 enterkeycontrol = true;
             }
-            else if ((xs == 80 || xs == 72) & kd)
+            else if ((code == 80 || code == 72) & kd)
             {
                 enterkeycontrol = true;
             }
@@ -177,9 +177,9 @@ namespace ControlLib.ProgramInterfaces
                 // Only codes above 255 are checked. 128 is taken off, and the rest must be at most
                 // 255 with a non-zero MW.scantohid entry, else the key beeps and is not recorded.
                 // Example: 327 is looked up as 199.
-                if (xs > 255)
+                if (code > 255)
                 { // remove the extended bit
-                    int xcode = xs - 128;
+                    int xcode = code - 128;
                     if (xcode > 255 || MW.scantohid[xcode] == 0)
                     {
                         System.Media.SystemSounds.Beep.Play();
@@ -191,7 +191,7 @@ namespace ControlLib.ProgramInterfaces
             // A delay row goes before the key only once first is 1, which every recorded event
             // sets, and only if this code differs from lastcode. Key-up sets lastcode to -1, so a
             // press that follows a release always gets a delay.
-            if (RecordTimeDelays && lastcode != xs && first == 1)
+            if (RecordTimeDelays && lastcode != code && first == 1)
             {
                 string txt = numericUpDownDelay.Value.ToString();
                 // The delay element is built from MLTimeDelay. The spin box value goes into the
@@ -215,9 +215,9 @@ namespace ControlLib.ProgramInterfaces
             }
 
             first = 1;
-            lastcode = xs;
+            lastcode = code;
 
-            DataGridViewCell celact = gridActive.CurrentCell;
+            DataGridViewCell activeCell = gridActive.CurrentCell;
 
             // Keys are recorded only while a grid cell is being edited. Without an editing TextBox
             // the event is dropped and not marked handled.
@@ -237,14 +237,14 @@ namespace ControlLib.ProgramInterfaces
             // tokens. oldtext keeps the earlier text so the removed entries can be counted.
             txtbox.Text = txtbox.Text.Remove(txtbox.SelectionStart, txtbox.SelectionLength);
 
-            if (celact != null)
+            if (activeCell != null)
             {
                 MacroElement me = null;
                 // A cell whose Tag holds a MacroElement is extended. Any other cell starts a new
                 // keycapture element.
-                if (celact.Tag is MacroElement)
+                if (activeCell.Tag is MacroElement)
                 {
-                    me = (MacroElement)celact.Tag;
+                    me = (MacroElement)activeCell.Tag;
                 }
                 else
                 {
@@ -267,28 +267,28 @@ namespace ControlLib.ProgramInterfaces
                     int pos = -1;
                     // The new element goes at the current row only when the grid has more than two
                     // rows and the cell is not in the last row. Otherwise -1 appends it.
-                    if (gridActive.RowCount > 2 && celact.RowIndex != gridActive.RowCount - 1)
-                        pos = celact.RowIndex;
+                    if (gridActive.RowCount > 2 && activeCell.RowIndex != gridActive.RowCount - 1)
+                        pos = activeCell.RowIndex;
 
-                    AddToMacroList(celact.DataGridView.Name, me, pos);
-                    gridActive.Rows[celact.RowIndex].Cells[0].Value = "Keys";
-                    gridActive.Rows[celact.RowIndex].Cells[1].Tag = me;
+                    AddToMacroList(activeCell.DataGridView.Name, me, pos);
+                    gridActive.Rows[activeCell.RowIndex].Cells[0].Value = "Keys";
+                    gridActive.Rows[activeCell.RowIndex].Cells[1].Tag = me;
                 }
 
                 if (me != null)
                 {
-                    int kll = -1;
-                    string newmakestr = MW.scantochar[xs];
+                    int keyState = -1;
+                    string newmakestr = MW.scantochar[code];
                     FormatNonAlpaChars(ref newmakestr);
 
                     if (kd)
                     {
-                        kll = 1;
+                        keyState = 1;
                         txtbox.Text = txtbox.Text.Insert(startsel, newmakestr + "↓");
                     }
                     else if (kp)
                     {
-                        kll = 0;
+                        keyState = 0;
                         txtbox.Text = txtbox.Text.Insert(startsel, newmakestr + "↑");
                     }
                     // The +1 skips the arrow, so the caret sits after the token just inserted.
@@ -299,14 +299,14 @@ namespace ControlLib.ProgramInterfaces
                     string[] partsnew = txtbox.Text.Split(new Char[] { '↓', '↑' });
                     int se = txtbox.Text.Substring(startsel).Split(new Char[] { '↓', '↑' }).Length - 1;
 
-                    int p_apos = partsnew.Length - 1;
-                    int p_bpos = se;
+                    int arrowsInAll = partsnew.Length - 1;
+                    int arrowsFromCaret = se;
 
                     // fpos is the number of arrows before the caret. Each ScanCodes entry shows as
                     // one token ending in ↓ or ↑, so this is the index of the new entry. Example:
                     // "A↓B↓" with the caret at 4 becomes "A↓B↓C↓". That has 3 arrows in all and 1
                     // from the caret on, so fpos = 2.
-                    int fpos = p_apos - p_bpos;
+                    int fpos = arrowsInAll - arrowsFromCaret;
                     // first part
 
                     if (selected)
@@ -315,11 +315,11 @@ namespace ControlLib.ProgramInterfaces
                         // from the caret in the old text, and se counts them in the new text
                         // including the inserted one. Example: selecting "B↓" in "A↓B↓C↓" and
                         // pressing X gives si = 2 and se = 2, so 1 entry goes at index 1.
-                        me.ScanCodes.RemoveRange(fpos, (si - p_bpos) + 1);
+                        me.ScanCodes.RemoveRange(fpos, (si - arrowsFromCaret) + 1);
                     }
 
                     // Each entry is {scan code, state}: state 1 for a press, 0 for a release.
-                    me.ScanCodes.Insert(fpos, new int[] { xs, kll });
+                    me.ScanCodes.Insert(fpos, new int[] { code, keyState });
                     me.Text = BuildTextFromSC(me.ScanCodes);
                     me.Description = "Keys[" + me.Text + "]";
                     if ((txtbox.SelectionStart == txtbox.Text.Length))
@@ -332,7 +332,7 @@ namespace ControlLib.ProgramInterfaces
                 }
             }
 
-            lastscancodedown = xs;
+            lastscancodedown = code;
             e.Handled = true;
         }
 
@@ -397,60 +397,60 @@ namespace ControlLib.ProgramInterfaces
                 return;
             }
 
-            int xs = scancode;
+            int code = scancode;
 
-            switch (xs)
+            switch (code)
             {
                 case 199: // 7 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 200: // 8 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 201: // 9 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 203: // 4 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 205: // 6 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 207: // 1 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 208: // 2 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 209: // 3 (numpad) pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 210: // 0 (numpad) pressed with NumLock active
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 211: // Delete (numpad) pressed when NumLock inactive
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 219: // Left Windows pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 157: // Right Control
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 220: // Right Windows pressed
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 221: // Apps/Menu
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 184: // Right Alt
-                    xs = xs + 128; // set extended bit when HWKeyboardHookIntercept is true
+                    code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
                 case 181: // Numratop Divided pressed
-                    xs = xs + 128;
+                    code = code + 128;
                     break;
                 case 183: // Printscreen pressed
-                    xs = xs + 128;
+                    code = code + 128;
                     break;
                 case 182: // Right Shift pressed
                     break;
@@ -476,10 +476,10 @@ namespace ControlLib.ProgramInterfaces
                     break;
             }
 
-            if (xs == 197)
-                xs = 69; // Num Lock
-            else if (xs == 69)
-                xs = 197; // Break
+            if (code == 197)
+                code = 69; // Num Lock
+            else if (code == 69)
+                code = 197; // Break
 
             if (kp)
             {
@@ -494,11 +494,11 @@ namespace ControlLib.ProgramInterfaces
 
             // allow Enter keyup
             // Suspend Enter keydown processing until keyup
-            if ((xs == 156 || xs == 28 || xs == 412 || xs == 1 || xs == 336 || xs == 328 || xs == 15) & kp)
+            if ((code == 156 || code == 28 || code == 412 || code == 1 || code == 336 || code == 328 || code == 15) & kp)
             {
                 enterkeycontrol = false;
             }
-            else if ((xs == 80 || xs == 72) & kp)
+            else if ((code == 80 || code == 72) & kp)
             {
                 enterkeycontrol = false;
             }
@@ -506,9 +506,9 @@ namespace ControlLib.ProgramInterfaces
             // HWKeyboardHookIntercept is true -> Front-LEDs: Toggle not working (SW) 
             if (GuiMode == GUIMode.Backend || GuiMode == GUIMode.Frontend)
             { // HW mode checken
-                if (xs > 0xff)
+                if (code > 0xff)
                 { // remove the extended bit
-                    int xcode = xs - 128;
+                    int xcode = code - 128;
                     if (xcode > 0xff || MW.scantohid[xcode] == 0)
                     {
                         System.Media.SystemSounds.Beep.Play();
@@ -536,11 +536,11 @@ namespace ControlLib.ProgramInterfaces
             }
 
             first = 1;
-            // -1 matches no code held in xs, so the next key-down always counts as a new code for
+            // -1 matches no key code, so the next key-down always counts as a new code for
             // the delay check.
             lastcode = -1;
 
-            DataGridViewCell celact = gridActive.CurrentCell;
+            DataGridViewCell activeCell = gridActive.CurrentCell;
 
             TextBox txtbox = (TextBox)gridActive.EditingControl;
 
@@ -575,13 +575,13 @@ namespace ControlLib.ProgramInterfaces
             int startsel = txtbox.SelectionStart;
             txtbox.Text = txtbox.Text.Remove(txtbox.SelectionStart, txtbox.SelectionLength);
 
-            if (celact != null)
+            if (activeCell != null)
             {
 
                 MacroElement me = null;
-                if (celact.Tag is MacroElement)
+                if (activeCell.Tag is MacroElement)
                 {
-                    me = (MacroElement)celact.Tag;
+                    me = (MacroElement)activeCell.Tag;
                 }
                 else
                 {
@@ -603,27 +603,27 @@ namespace ControlLib.ProgramInterfaces
                     me = new MacroElement();
                     me.isKeycaptureMacro = true;
                     int pos = -1;
-                    if (gridActive.RowCount > 2 && celact.RowIndex != gridActive.RowCount - 1)
-                        pos = celact.RowIndex;
+                    if (gridActive.RowCount > 2 && activeCell.RowIndex != gridActive.RowCount - 1)
+                        pos = activeCell.RowIndex;
 
-                    AddToMacroList(celact.DataGridView.Name, me, pos);
-                    gridActive.Rows[celact.RowIndex].Cells[0].Value = "Keys";
-                    gridActive.Rows[celact.RowIndex].Cells[1].Tag = me;
+                    AddToMacroList(activeCell.DataGridView.Name, me, pos);
+                    gridActive.Rows[activeCell.RowIndex].Cells[0].Value = "Keys";
+                    gridActive.Rows[activeCell.RowIndex].Cells[1].Tag = me;
                 }
 
                 if (me != null)
                 {
-                    int kll = -1;
-                    string newmakestr = MW.scantochar[xs];
+                    int keyState = -1;
+                    string newmakestr = MW.scantochar[code];
                     FormatNonAlpaChars(ref newmakestr);
                     if (kd)
                     {
-                        kll = 1;
+                        keyState = 1;
                         txtbox.Text = txtbox.Text.Insert(startsel, newmakestr + "↓");
                     }
                     else if (kp)
                     {
-                        kll = 0;
+                        keyState = 0;
                         txtbox.Text = txtbox.Text.Insert(startsel, newmakestr + "↑");
                     }
                     txtbox.SelectionStart = startsel + newmakestr.Length + 1;
@@ -633,22 +633,22 @@ namespace ControlLib.ProgramInterfaces
                     string[] partsnew = txtbox.Text.Split(new Char[] { '↓', '↑' });
                     int se = txtbox.Text.Substring(startsel).Split(new Char[] { '↓', '↑' }).Length - 1;
 
-                    int p_apos = partsnew.Length - 1;
-                    int p_bpos = se;
+                    int arrowsInAll = partsnew.Length - 1;
+                    int arrowsFromCaret = se;
 
                     // Same arithmetic as in the key-down handler: fpos counts the arrows before
                     // the caret in the new text.
-                    int fpos = p_apos - p_bpos;
+                    int fpos = arrowsInAll - arrowsFromCaret;
                     // first part
 
                     if (selected)
                     {
                         // Removes si - se + 1 entries, one per arrow the selection held, before
                         // the release is inserted at fpos.
-                        me.ScanCodes.RemoveRange(fpos, (si - p_bpos) + 1);
+                        me.ScanCodes.RemoveRange(fpos, (si - arrowsFromCaret) + 1);
                     }
 
-                    me.ScanCodes.Insert(fpos, new int[] { xs, kll });
+                    me.ScanCodes.Insert(fpos, new int[] { code, keyState });
                     me.Text = BuildTextFromSC(me.ScanCodes);
                     me.Description = "Keys[" + me.Text + "]";
                     if ((txtbox.SelectionStart == txtbox.Text.Length))

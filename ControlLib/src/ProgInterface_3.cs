@@ -807,18 +807,18 @@ namespace ControlLib.ProgramInterfaces
                 {
                     if (selectionstart == tbKeyMacro.Text.Length) { return; }
                     // A '<' opens a multi-character token such as "<name>". The caret jumps past
-                    // the closing '>' and its separator (pos2 + 2), but only if LegitKeyChar
+                    // the closing '>' and its separator (closePos + 2), but only if LegitKeyChar
                     // accepts the name.
                     if (tbKeyMacro.Text[selectionstart] == '<')
                     {
-                        int pos2 = tbKeyMacro.Text.IndexOf(">", tbKeyMacro.SelectionStart);
-                        int LastMinLength = tbKeyMacro.Text.LastIndexOf("<", tbKeyMacro.SelectionStart);
-                        if (LastMinLength >= 0 && pos2 >= 0 && pos2 > LastMinLength)
+                        int closePos = tbKeyMacro.Text.IndexOf(">", tbKeyMacro.SelectionStart);
+                        int openPos = tbKeyMacro.Text.LastIndexOf("<", tbKeyMacro.SelectionStart);
+                        if (openPos >= 0 && closePos >= 0 && closePos > openPos)
                         {
-                            string str = tbKeyMacro.Text.Substring(LastMinLength + 1, pos2 - LastMinLength - 1);
+                            string str = tbKeyMacro.Text.Substring(openPos + 1, closePos - openPos - 1);
                             if (this.LegitKeyChar(str))
                             {
-                                tbKeyMacro.SelectionStart = pos2 + 2;
+                                tbKeyMacro.SelectionStart = closePos + 2;
                                 return;
                             }
                         }
@@ -840,14 +840,14 @@ namespace ControlLib.ProgramInterfaces
                     // jump over as a whole.
                     if (tbKeyMacro.Text[(selectionstart - 2)] == '>')
                     {
-                        int LastMinLength = tbKeyMacro.Text.LastIndexOf(">", (tbKeyMacro.SelectionStart - 2));
-                        int pos = tbKeyMacro.Text.LastIndexOf("<", (tbKeyMacro.SelectionStart - 2));
-                        if (pos >= 0 && LastMinLength >= 0 && LastMinLength > pos)
+                        int closePos = tbKeyMacro.Text.LastIndexOf(">", (tbKeyMacro.SelectionStart - 2));
+                        int openPos = tbKeyMacro.Text.LastIndexOf("<", (tbKeyMacro.SelectionStart - 2));
+                        if (openPos >= 0 && closePos >= 0 && closePos > openPos)
                         {
-                            string str = tbKeyMacro.Text.Substring(pos + 1, LastMinLength - pos - 1);
+                            string str = tbKeyMacro.Text.Substring(openPos + 1, closePos - openPos - 1);
                             if (this.LegitKeyChar(str))
                             {
-                                tbKeyMacro.SelectionStart = pos;
+                                tbKeyMacro.SelectionStart = openPos;
                                 return;
                             }
                         }
