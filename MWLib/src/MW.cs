@@ -1575,9 +1575,9 @@ namespace MWLib
             // refreshed.
             if (changed)
             {
-                string toudsource = "";
-                ScriptLinesToString(scriptLines, ref toudsource);
-                xkd.ScriptSource = toudsource;
+                string updatedSource = "";
+                ScriptLinesToString(scriptLines, ref updatedSource);
+                xkd.ScriptSource = updatedSource;
                 UpdateDeviceScriptFile(ref xkd);
             }
         }
@@ -3324,9 +3324,9 @@ namespace MWLib
 
             for (int i = start; i < stop; i++)
             {
-                string matchStr1 = null;    // for HW. macros
-                string matchStr2 = null;    // for rs232 macro
-                List<string> scongs = null;
+                string funcName = null;    // for HW. macros
+                string argText = null;    // for rs232 macro
+                List<string> args = null;
 
                 codeLine = codeLines[i];
 
@@ -3334,67 +3334,67 @@ namespace MWLib
                 if (m.Success)
                 {
                     if (m.Groups.Count >= 2)
-                        matchStr1 = m.Groups[1].Value;
+                        funcName = m.Groups[1].Value;
                     if (m.Groups.Count >= 4)
                     {
-                        matchStr2 = m.Groups[3].Value;
-                        if (!string.IsNullOrEmpty(matchStr2))
-                            scongs = new List<string>(Regex.Split(matchStr2, @","));
+                        argText = m.Groups[3].Value;
+                        if (!string.IsNullOrEmpty(argText))
+                            args = new List<string>(Regex.Split(argText, @","));
                     }
                 }
 
-                if (!string.IsNullOrEmpty(matchStr1))
+                if (!string.IsNullOrEmpty(funcName))
                 {
                     // not including any lines that have comparison - <, > operator in it - i.e. if statements
                     if (!codeLine.Contains(@"<"))
                     {
-                        if ((matchStr1 == "sendMouseClick"))
+                        if ((funcName == "sendMouseClick"))
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
-                                if (scongs[0] == "\"Left\"")
+                                if (args[0] == "\"Left\"")
                                 {
                                     // Button arguments are compared with their quotes included and
                                     // the state is compared trimmed. Other spellings, such as
                                     // unquoted names or "True", emit nothing.
-                                    if (scongs[1].Trim() == "true")
+                                    if (args[1].Trim() == "true")
                                         hexstr += "F0 00 ";
-                                    else if (scongs[1].Trim() == "false")
+                                    else if (args[1].Trim() == "false")
                                         hexstr += "FE F0 00 ";
                                 }
-                                else if (scongs[0] == "\"Right\"")
+                                else if (args[0] == "\"Right\"")
                                 {
-                                    if (scongs[1].Trim() == "true")
+                                    if (args[1].Trim() == "true")
                                         hexstr += "F0 01 ";
-                                    else if (scongs[1].Trim() == "false")
+                                    else if (args[1].Trim() == "false")
                                         hexstr += "FE F0 01 ";
                                 }
-                                else if (scongs[0] == "\"Middle\"")
+                                else if (args[0] == "\"Middle\"")
                                 {
-                                    if (scongs[1].Trim() == "true")
+                                    if (args[1].Trim() == "true")
                                         hexstr += "F0 02 ";
-                                    else if (scongs[1].Trim() == "false")
+                                    else if (args[1].Trim() == "false")
                                         hexstr += "FE F0 02 ";
                                 }
-                                else if (scongs[0] == "\"XButton1\"")
+                                else if (args[0] == "\"XButton1\"")
                                 {
-                                    if (scongs[1].Trim() == "true")
+                                    if (args[1].Trim() == "true")
                                         hexstr += "F0 03 ";
-                                    else if (scongs[1].Trim() == "false")
+                                    else if (args[1].Trim() == "false")
                                         hexstr += "FE F0 03 ";
                                 }
-                                else if (scongs[0] == "\"XButton2\"")
+                                else if (args[0] == "\"XButton2\"")
                                 {
-                                    if (scongs[1].Trim() == "true")
+                                    if (args[1].Trim() == "true")
                                         hexstr += "F0 04 ";
-                                    else if (scongs[1].Trim() == "false")
+                                    else if (args[1].Trim() == "false")
                                         hexstr += "FE F0 04 ";
                                 }
                             }
                         }
-                        else if (matchStr1 == "MouseMoveRelative")
+                        else if (funcName == "MouseMoveRelative")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte x = 0;
                                 byte y = 0;
@@ -3405,8 +3405,8 @@ namespace MWLib
                                     // out-of-range or non-numeric value throws. The catch then
                                     // keeps whatever was already assigned, so if y fails, x stays
                                     // set and y stays 0.
-                                    x = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[0])));
-                                    y = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
+                                    x = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[0])));
+                                    y = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[1])));
                                 }
                                 catch { }
 
@@ -3418,20 +3418,20 @@ namespace MWLib
                                 hexstr += "F5 " + Util.BinToHex((sbyte)0) + " ";
                             }
                         }
-                        else if (matchStr1 == "sendMouseWheel")
+                        else if (funcName == "sendMouseWheel")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte z = 0;
-                                try { z = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { z = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
                                 hexstr += "F7 " + Util.BinToHex(z) + " ";
                             }
 
                         }
-                        else if (matchStr1 == "MouseMoveAbsoluteHW")
+                        else if (funcName == "MouseMoveAbsoluteHW")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte x = 0;
                                 byte y = 0;
@@ -3440,91 +3440,91 @@ namespace MWLib
 
                                 // Each coordinate is split into a low byte and a high byte. 300
                                 // (0x012C) gives x = 0x2C and xmsb = 0x01.
-                                try { x = (byte)(Convert.ToInt32(Util.CleanInput(scongs[0]))); }
+                                try { x = (byte)(Convert.ToInt32(Util.CleanInput(args[0]))); }
                                 catch { }
-                                try { xmsb = (byte)(Convert.ToInt32(Util.CleanInput(scongs[0])) >> 8); }
+                                try { xmsb = (byte)(Convert.ToInt32(Util.CleanInput(args[0])) >> 8); }
                                 catch { }
-                                try { y = (byte)(Convert.ToInt32(Util.CleanInput(scongs[1]))); }
+                                try { y = (byte)(Convert.ToInt32(Util.CleanInput(args[1]))); }
                                 catch { }
-                                try { ymsb = (byte)(Convert.ToInt32(Util.CleanInput(scongs[1])) >> 8); }
+                                try { ymsb = (byte)(Convert.ToInt32(Util.CleanInput(args[1])) >> 8); }
                                 catch { }
                                 hexstr += "F3 00 C0 00 C0 F3 " + Util.BinToHex(x) + " " + Util.BinToHex(xmsb) + " " + Util.BinToHex(y) + " " + Util.BinToHex(ymsb) + " ";
                             }
                         }
-                        else if (matchStr1 == "Repeat")
+                        else if (funcName == "Repeat")
                         {
                             retstr = "FB ";
                         }
-                        else if (matchStr1 == "insertDelay")
+                        else if (funcName == "insertDelay")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte units = 0;
                                 // The delay is converted to 10 ms units, rounded. 250 gives 25,
                                 // emitted as "FD 19". A value above 2554 overflows the byte and
                                 // throws; the catch then leaves 0, so "FD 00" is emitted.
-                                try { units = Convert.ToByte(Math.Round(Convert.ToDouble(Util.CleanInput(scongs[0])) / 10)); }
+                                try { units = Convert.ToByte(Math.Round(Convert.ToDouble(Util.CleanInput(args[0])) / 10)); }
                                 catch { }
                                 hexstr += "FD " + Util.BinToHex(units) + " ";
                             }
                         }
-                        else if (matchStr1 == "LayerToggle")
+                        else if (funcName == "LayerToggle")
                         {
-                            if (scongs[0] == "\"red\"")
+                            if (args[0] == "\"red\"")
                                 hexstr += "FC 02 D5 01 ";
-                            else if (scongs[0] == "\"green\"")
+                            else if (args[0] == "\"green\"")
                                 hexstr += "FC 02 D5 00 ";
                         }
-                        else if (matchStr1 == "SetLED")
+                        else if (funcName == "SetLED")
                         {
-                            if (scongs[0] == "\"red\"")
+                            if (args[0] == "\"red\"")
                                 hexstr += "FC 02 BA 80 ";
-                            else if (scongs[0] == "\"green\"")
+                            else if (args[0] == "\"green\"")
                                 hexstr += "FC 02 BA 40 ";
                         }
-                        else if (matchStr1 == "SetGreenLED")
+                        else if (funcName == "SetGreenLED")
                         {
-                            if ((scongs[0].Trim() == "1") || (scongs[0].Trim() == "01"))
+                            if ((args[0].Trim() == "1") || (args[0].Trim() == "01"))
                                 hexstr += @"FC 03 B3 06 01 ";
-                            else if ((scongs[0].Trim() == "0") || (scongs[0].Trim() == "00"))
+                            else if ((args[0].Trim() == "0") || (args[0].Trim() == "00"))
                                 hexstr += @"FC 03 B3 06 00 ";
-                            else if ((scongs[0].Trim() == "2") || (scongs[0].Trim() == "02"))
+                            else if ((args[0].Trim() == "2") || (args[0].Trim() == "02"))
                                 hexstr += @"FC 03 B3 06 02 ";
                         }
-                        else if (matchStr1 == "SetRedLED")
+                        else if (funcName == "SetRedLED")
                         {
-                            if ((scongs[0].Trim() == "1") || (scongs[0].Trim() == "01"))
+                            if ((args[0].Trim() == "1") || (args[0].Trim() == "01"))
                                 hexstr += @"FC 03 B3 07 01 ";
-                            else if ((scongs[0].Trim() == "0") || (scongs[0].Trim() == "00"))
+                            else if ((args[0].Trim() == "0") || (args[0].Trim() == "00"))
                                 hexstr += @"FC 03 B3 07 00 ";
-                            else if ((scongs[0].Trim() == "2") || (scongs[0].Trim() == "02"))
+                            else if ((args[0].Trim() == "2") || (args[0].Trim() == "02"))
                                 hexstr += @"FC 03 B3 07 02 ";
                         }
-                        else if (matchStr1 == "RS232Macro")
+                        else if (funcName == "RS232Macro")
                         {
                             string procStr = "";
                             int MsgType = -1;
 
-                            if (scongs.Count() > 2)
+                            if (args.Count() > 2)
                             {
                                 // The argument list was split on every comma, so a string that
                                 // itself holds commas arrives in pieces. All pieces but the last
                                 // are joined back with commas, and the last piece is the message
                                 // type.
-                                int i_ = scongs.Count();
+                                int i_ = args.Count();
                                 for (int j = 0; j < i_ - 1; j++)
                                 {
                                     string rejoin = ",";
                                     if (j == (i_ - 2))
                                         rejoin = "";
-                                    procStr = procStr + scongs[j] + rejoin;
+                                    procStr = procStr + args[j] + rejoin;
                                 }
-                                MsgType = Convert.ToInt16(scongs[i_ - 1]);		// 0- mw3 string, 1 colon delim dec, 2 colon delim hex
+                                MsgType = Convert.ToInt16(args[i_ - 1]);		// 0- mw3 string, 1 colon delim dec, 2 colon delim hex
                             }
                             else
                             {
-                                procStr = scongs[0];
-                                MsgType = Convert.ToInt16(scongs[1]);
+                                procStr = args[0];
+                                MsgType = Convert.ToInt16(args[1]);
                             }
 
                             string quote = @"""";
@@ -3672,10 +3672,10 @@ namespace MWLib
                                 }
                             }
                         }
-                        else if (matchStr1 == "ClearLCD")
+                        else if (funcName == "ClearLCD")
                         {
-                            int line = Convert.ToInt16(scongs[0]);
-                            int pos = Convert.ToInt16(scongs[1]);
+                            int line = Convert.ToInt16(args[0]);
+                            int pos = Convert.ToInt16(args[1]);
 
                             // Clearing writes sixteen space bytes (0x20) at the given line and
                             // position, the same field width that WriteLCD fills.
@@ -3688,9 +3688,9 @@ namespace MWLib
                             else if ((line == 1) && (pos == 1))
                                 hexstr += "FC 13 CE 01 01 20 20 20 20 20 20 20 20 20 20 20 20 20 20 20 20 ";
                         }
-                        else if (matchStr1 == "WriteLCD")
+                        else if (funcName == "WriteLCD")
                         {
-                            string procString = scongs[0];
+                            string procString = args[0];
 
                             string quote = @"""";
 
@@ -3716,8 +3716,8 @@ namespace MWLib
                             for (int j = 0; j < procString.Length; j++)
                                 hexString = hexString + Util.BinToHex((byte)(procString[j])) + " ";
 
-                            int line = Convert.ToInt16(scongs[1]);
-                            int pos = Convert.ToInt16(scongs[2]);
+                            int line = Convert.ToInt16(args[1]);
+                            int pos = Convert.ToInt16(args[2]);
 
                             // Only line 0 or 1 and position 0 or 1 are encoded; any other pair
                             // emits nothing.
@@ -3730,24 +3730,24 @@ namespace MWLib
                             else if ((line == 1) && (pos == 1))
                                 hexstr += @"FC 13 CE 01 01 " + hexString;
                         }
-                        else if (matchStr1 == "SendBuffer")
+                        else if (funcName == "SendBuffer")
                         {
                             hexstr += @"FC 01 CF ";
                         }
-                        else if (matchStr1 == "ClearBuffer")
+                        else if (funcName == "ClearBuffer")
                         {
                             hexstr += @"FC 01 D1 ";
                         }
-                        else if (matchStr1 == "BackspaceBuffer")
+                        else if (funcName == "BackspaceBuffer")
                         {
-                            if (scongs[0].Trim() == "1")
+                            if (args[0].Trim() == "1")
                                 hexstr += @"FC 03 D0 01 01 ";
-                            else if (scongs[0].Trim() == "0")
+                            else if (args[0].Trim() == "0")
                                 hexstr += @"FC 03 D0 01 00 ";
                         }
-                        else if (matchStr1 == "SaveBuffer")
+                        else if (funcName == "SaveBuffer")
                         {
-                            string secondstring = scongs[1].Trim();
+                            string secondstring = args[1].Trim();
                             string quote = @"""";
 
                             if (secondstring.Length > 1)
@@ -3774,7 +3774,7 @@ namespace MWLib
                                 bufferstring = bufferstring.Trim();
                             }
 
-                            string buffer2string = scongs[0];
+                            string buffer2string = args[0];
 
                             // A value of exactly two characters is taken to be just the pair of
                             // quotes and is treated as empty. Longer values have their outer
@@ -3815,7 +3815,7 @@ namespace MWLib
                             // A third argument of "0" sends 00 in this slot; anything else sends
                             // 01.
                             string numpackets2 = @"01 ";
-                            if (scongs[2].Trim() == "0")
+                            if (args[2].Trim() == "0")
                                 numpackets2 = @"00 ";
 
                             // Builds two packets: one headed F1 for the first buffer and one
@@ -3823,16 +3823,16 @@ namespace MWLib
                             hexstr += @"FC " + Util.BinToHex((byte)(numbufferpackets + 2)) + @" F1 " + Util.BinToHex((byte)(numbufferpackets)) +
                                 " " + bufferstring + " FC " + Util.BinToHex((byte)(buffer2length + 2)) + @" F2 " + Util.BinToHex((byte)(buffer2length)) + " 01 " + numpackets2 + buffer2hex;
                         }
-                        else if (matchStr1 == "RawHWMacro")
+                        else if (funcName == "RawHWMacro")
                         {
-                            string hexstr2 = Util.CleanInput(scongs[0]);
+                            string hexstr2 = Util.CleanInput(args[0]);
                             hexstr += hexstr2.Trim() + " ";
                         }
-                        else if (matchStr1 == "sendScanCode")
+                        else if (funcName == "sendScanCode")
                         {
-                            for (int j = 0; j < scongs.Count(); j++)
+                            for (int j = 0; j < args.Count(); j++)
                             {
-                                string localstr = scongs[j];
+                                string localstr = args[j];
 
                                 string quote = @"""";
                                 int indexval = localstr.IndexOf(quote);
@@ -3858,14 +3858,14 @@ namespace MWLib
                                 }
                             }
                         }
-                        else if (matchStr1 == "SetFlashFrequency")
+                        else if (funcName == "SetFlashFrequency")
                         {
-                            byte val = Convert.ToByte(Util.CleanInput(scongs[0]));
+                            byte val = Convert.ToByte(Util.CleanInput(args[0]));
                             hexstr += "FC 02 B4 " + Util.BinToHex(val) + " ";
                         }
-                        else if (matchStr1 == "SetSingleBacklightLED")
+                        else if (funcName == "SetSingleBacklightLED")
                         {
-                            if ((scongs != null) && (scongs.Count() == 3))
+                            if ((args != null) && (args.Count() == 3))
                             {
                                 // With no device object the method returns at once. HWMacroLine is
                                 // then left exactly as passed in, and hex built from earlier lines
@@ -3878,14 +3878,14 @@ namespace MWLib
 
                                 try
                                 {
-                                    byte type = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
+                                    byte type = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1])));
                                     // The backlight CID is the LED index plus 10000, or plus 11000
                                     // when the type argument is 1; index 5 with type 1 looks up
                                     // CID 11005. If no backlight has that CID, val stays 0.
-                                    cid_backlight = Convert.ToInt16(Util.CleanInput(scongs[0])) + 10000;
+                                    cid_backlight = Convert.ToInt16(Util.CleanInput(args[0])) + 10000;
 
                                     if (type == 1)
-                                        cid_backlight = 11000 + Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                        cid_backlight = 11000 + Convert.ToInt16(Util.CleanInput(args[0]));
 
                                     foreach (XKBacklight xkbl in xkd.XKControl.XKbacklight)
                                     {
@@ -3898,15 +3898,15 @@ namespace MWLib
                                 }
                                 catch { }
                                 byte nums = 0;
-                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[2]))); }
+                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[2]))); }
                                 catch { }
 
                                 hexstr += "FC 03 B5 " + Util.BinToHex(val) + " " + Util.BinToHex(nums) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetSingleRGBBacklightLED")
+                        else if (funcName == "SetSingleRGBBacklightLED")
                         {
-                            if ((scongs != null) && (scongs.Count() == 6))
+                            if ((args != null) && (args.Count() == 6))
                             {
                                 // Same early return as SetSingleBacklightLED: nothing from this
                                 // call is appended when the device object is null.
@@ -3919,11 +3919,11 @@ namespace MWLib
                                 byte type = 0;
                                 try
                                 {
-                                    type = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
-                                    cid_backlight = Convert.ToInt16(Util.CleanInput(scongs[0])) + 10000;
+                                    type = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1])));
+                                    cid_backlight = Convert.ToInt16(Util.CleanInput(args[0])) + 10000;
 
                                     if (type == 1)
-                                        cid_backlight = 11000 + Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                        cid_backlight = 11000 + Convert.ToInt16(Util.CleanInput(args[0]));
                                     // search the device's SetBacklightRGB output report control bytes for this CID_backlight value - and get the 'val' associated
                                     for (int k = 0; k < xkd.OutputType.OutputReport.Count(); k++)
                                     {
@@ -3943,33 +3943,33 @@ namespace MWLib
                                 }
                                 catch { }
                                 byte nums = 0;
-                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[2]))); }
+                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[2]))); }
                                 catch { }
                                 byte red = 0;
-                                try { red = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[3]))); }
+                                try { red = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[3]))); }
                                 catch { }
                                 byte green = 0;
-                                try { green = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[4]))); }
+                                try { green = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[4]))); }
                                 catch { }
                                 byte blue = 0;
-                                try { blue = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[5]))); }
+                                try { blue = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[5]))); }
                                 catch { }
 
                                 hexstr += "FC 07 A5 " + Util.BinToHex(val) + " " + Util.BinToHex(type) + " " + Util.BinToHex(nums) + " " +
                                                       Util.BinToHex(red) + " " + Util.BinToHex(green) + " " + Util.BinToHex(blue) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetAllBacklightLED")
+                        else if (funcName == "SetAllBacklightLED")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte nums = 0;
-                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
                                 byte brightness = 0;
                                 try
                                 {
-                                    brightness = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
+                                    brightness = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1])));
                                     // A brightness argument of 1 is widened to 255, so 0/1 works
                                     // as off/full. Other values pass through unchanged.
                                     if (brightness == 1)
@@ -3980,48 +3980,48 @@ namespace MWLib
                                 hexstr += "FC 03 B6 " + Util.BinToHex(nums) + " " + Util.BinToHex(brightness) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetAllRGBBacklightLED")
+                        else if (funcName == "SetAllRGBBacklightLED")
                         {
-                            if ((scongs != null) && (scongs.Count() == 4))
+                            if ((args != null) && (args.Count() == 4))
                             {
                                 byte nums = 0;
-                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
                                 byte red = 0;
-                                try { red = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1]))); }
+                                try { red = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1]))); }
                                 catch { }
                                 byte green = 0;
-                                try { green = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[2]))); }
+                                try { green = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[2]))); }
                                 catch { }
                                 byte blue = 0;
-                                try { blue = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[3]))); }
+                                try { blue = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[3]))); }
                                 catch { }
 
                                 hexstr += "FC 05 A6 " + Util.BinToHex(nums) + " " + Util.BinToHex(red) + " " + Util.BinToHex(green) +
                                                                  " " + Util.BinToHex(blue) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetRowsBacklightLED")
+                        else if (funcName == "SetRowsBacklightLED")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte nums = 0;
-                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { nums = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
                                 byte fields = 0;
-                                try { fields = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1]))); }
+                                try { fields = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1]))); }
                                 catch { }
                                 // Uses the same B6 command byte as SetAllBacklightLED; only the
                                 // meaning of the second argument differs.
                                 hexstr += "FC 03 B6 " + Util.BinToHex(nums) + " " + Util.BinToHex(fields) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetAnnunciatorBeep")
+                        else if (funcName == "SetAnnunciatorBeep")
                         {
-                            if ((scongs != null) && (scongs.Count() == 3))
+                            if ((args != null) && (args.Count() == 3))
                             {
                                 byte eventid = 0;
-                                try { eventid = (byte)(Convert.ToInt32(Util.CleanInput(scongs[0]))); }
+                                try { eventid = (byte)(Convert.ToInt32(Util.CleanInput(args[0]))); }
                                 catch { }
                                 byte frequencylsb = 0;
                                 byte frequencymsb = 0;
@@ -4029,41 +4029,41 @@ namespace MWLib
                                 {
                                     // The frequency is sent low byte first. 1000 (0x03E8) gives E8
                                     // then 03. The duration keeps only its low byte.
-                                    frequencylsb = (byte)(Convert.ToInt32(Util.CleanInput(scongs[1])));
-                                    frequencymsb = (byte)(Convert.ToInt32(Util.CleanInput(scongs[1])) >> 8);
+                                    frequencylsb = (byte)(Convert.ToInt32(Util.CleanInput(args[1])));
+                                    frequencymsb = (byte)(Convert.ToInt32(Util.CleanInput(args[1])) >> 8);
                                 }
                                 catch { }
                                 byte durationms = 0;
-                                try { durationms = (byte)(Convert.ToInt32(Util.CleanInput(scongs[2]))); }
+                                try { durationms = (byte)(Convert.ToInt32(Util.CleanInput(args[2]))); }
                                 catch { }
 
                                 hexstr += "FC 05 C8 " + Util.BinToHex(eventid) + " " + Util.BinToHex(frequencylsb) + " " + Util.BinToHex(frequencymsb) +
                                                                  " " + Util.BinToHex(durationms) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetBacklightIntensity")
+                        else if (funcName == "SetBacklightIntensity")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte eventid = 0;
-                                try { eventid = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { eventid = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
 
                                 byte intensity = 0;
-                                try { intensity = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1]))); }
+                                try { intensity = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1]))); }
                                 catch { }
 
                                 hexstr += "FC 03 BB " + Util.BinToHex(eventid) + " " + Util.BinToHex(intensity) + " ";
                             }
                         }
-                        else if (matchStr1 == "SetRGBBacklightIntensity")
+                        else if (funcName == "SetRGBBacklightIntensity")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte index = 0;
                                 try
                                 {
-                                    index = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0])));
+                                    index = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0])));
                                     // A zero index or intensity is raised to 1, so this command
                                     // never sends 0 for either field.
                                     if (index == 0)
@@ -4073,7 +4073,7 @@ namespace MWLib
                                 byte intensity = 0;
                                 try
                                 {
-                                    intensity = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
+                                    intensity = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1])));
                                     if (intensity == 0)
                                         intensity = 0x01;
                                 }
@@ -4082,50 +4082,50 @@ namespace MWLib
                                 hexstr += "FC 03 A4 " + Util.BinToHex(index) + " " + Util.BinToHex(intensity) + " ";
                             }
                         }
-                        else if (matchStr1 == "IncrementalIntensity")
+                        else if (funcName == "IncrementalIntensity")
                         {
-                            if ((scongs != null) && (scongs.Count() == 3))
+                            if ((args != null) && (args.Count() == 3))
                             {
                                 byte backlight = 0;
-                                try { backlight = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { backlight = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
 
                                 byte fadeinout = 0;
-                                try { fadeinout = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1]))); }
+                                try { fadeinout = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1]))); }
                                 catch { }
 
                                 byte percentage = 0;
-                                try { percentage = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[2]))); }
+                                try { percentage = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[2]))); }
                                 catch { }
 
                                 hexstr += "FC 04 AD " + Util.BinToHex(backlight) + " " + Util.BinToHex(fadeinout) + " " + Util.BinToHex(percentage) + " ";
                             }
                         }
-                        else if (matchStr1 == "sendReflectorMultimedia")
+                        else if (funcName == "sendReflectorMultimedia")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte usagelo = 0;
-                                try { usagelo = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                try { usagelo = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                 catch { }
 
                                 byte usagehi = 0;
-                                try { usagehi = Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[1]))); }
+                                try { usagehi = Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[1]))); }
                                 catch { }
 
                                 hexstr += "FC 03 E1 " + Util.BinToHex(usagelo) + " " + Util.BinToHex(usagehi) + " ";
                             }
                         }
                         // movements here are -128 through 127, sent as byte values
-                        else if (matchStr1 == "sendJoystickXY")
+                        else if (funcName == "sendJoystickXY")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte xval = 0;
                                 try
                                 {
                                     // make byte-ize negative values to allow intuitive GUI entry - -128-127 but really byte values of 0 - 255, conv
-                                    int xcharval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int xcharval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     // Negative axis values are stored as their unsigned byte: -1
                                     // becomes 255 and -128 becomes 128. Values outside -128..255
                                     // fail Convert.ToByte, and the axis then stays 0.
@@ -4139,7 +4139,7 @@ namespace MWLib
                                 byte yval = 0;
                                 try
                                 {
-                                    int ycharval = Convert.ToInt16(Util.CleanInput(scongs[1]));
+                                    int ycharval = Convert.ToInt16(Util.CleanInput(args[1]));
                                     if (ycharval < 0)
                                         ycharval += 256;
                                     yval = (byte)Convert.ToByte(ycharval);
@@ -4150,20 +4150,20 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickDeltaXY")
+                        else if (funcName == "sendJoystickDeltaXY")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte x = 0;
                                 byte y = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     x = (byte)Convert.ToByte(charval);
-                                    charval = Convert.ToInt16(Util.CleanInput(scongs[1]));
+                                    charval = Convert.ToInt16(Util.CleanInput(args[1]));
                                     if (charval < 0)
                                         charval += 256;
                                     y = (byte)Convert.ToByte(charval);
@@ -4174,15 +4174,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickDeltaX")
+                        else if (funcName == "sendJoystickDeltaX")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte x = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     x = (byte)Convert.ToByte(charval);
@@ -4193,15 +4193,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickDeltaY")
+                        else if (funcName == "sendJoystickDeltaY")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte y = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     y = (byte)Convert.ToByte(charval);
@@ -4212,15 +4212,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickDeltaZr")
+                        else if (funcName == "sendJoystickDeltaZr")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte zr = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     zr = (byte)Convert.ToByte(charval);
@@ -4230,15 +4230,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickZ")
+                        else if (funcName == "sendJoystickZ")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte z = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     z = (byte)Convert.ToByte(charval);
@@ -4248,15 +4248,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickZr")
+                        else if (funcName == "sendJoystickZr")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte zr = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     zr = (byte)Convert.ToByte(charval);
@@ -4266,15 +4266,15 @@ namespace MWLib
                             }
                         }
                         // movement here is -128 through 127
-                        else if (matchStr1 == "sendJoystickSlider")
+                        else if (funcName == "sendJoystickSlider")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte sl = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     if (charval < 0)
                                         charval += 256;
                                     sl = (byte)Convert.ToByte(charval);
@@ -4284,15 +4284,15 @@ namespace MWLib
                             }
                         }
                         // position: 0=center (sent as 8), 1-8 in script sent as 0-7
-                        else if (matchStr1 == "sendJoystickHat")
+                        else if (funcName == "sendJoystickHat")
                         {
-                            if ((scongs != null) && (scongs.Count() == 1))
+                            if ((args != null) && (args.Count() == 1))
                             {
                                 byte hat = 0;
 
                                 try
                                 {
-                                    int charval = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                    int charval = Convert.ToInt16(Util.CleanInput(args[0]));
                                     // Hat position 0 (centre) is sent as 8, and positions 1-8 are
                                     // sent as 0-7; position 3 is sent as 2.
                                     if (charval == 0)
@@ -4306,9 +4306,9 @@ namespace MWLib
                             }
                         }
                         // movement here is position: 0=up, 1=down
-                        else if (matchStr1 == "sendJoystickButton")
+                        else if (funcName == "sendJoystickButton")
                         {
-                            if ((scongs != null) && (scongs.Count() == 2))
+                            if ((args != null) && (args.Count() == 2))
                             {
                                 byte hat = 0;
 
@@ -4317,10 +4317,10 @@ namespace MWLib
                                     // Buttons are numbered from 1 in the script and from 0 on the
                                     // wire. A state of 0 adds 128: button 1 released is 0x80 and
                                     // button 1 pressed is 0x00.
-                                    if (Convert.ToInt16(Util.CleanInput(scongs[1])) == 0)
-                                        hat = (byte)Convert.ToByte((Convert.ToInt16(Util.CleanInput(scongs[0])) - 1) + 128);
+                                    if (Convert.ToInt16(Util.CleanInput(args[1])) == 0)
+                                        hat = (byte)Convert.ToByte((Convert.ToInt16(Util.CleanInput(args[0])) - 1) + 128);
                                     else
-                                        hat = (byte)Convert.ToByte(Convert.ToInt16(Util.CleanInput(scongs[0])) - 1);
+                                        hat = (byte)Convert.ToByte(Convert.ToInt16(Util.CleanInput(args[0])) - 1);
                                 }
                                 catch { }
                                 hexstr += "E8 " + Util.BinToHex(hat) + " ";
@@ -4355,9 +4355,9 @@ namespace MWLib
 
             for (int i = start; i < stop; i++)
             {
-                string matchStr1 = null;    // for HW. macros
-                string matchStr2 = null;    // for rs232 macro
-                List<string> scongs = null;
+                string funcName = null;    // for HW. macros
+                string argText = null;    // for rs232 macro
+                List<string> args = null;
 
                 codeLine = codeLines[i];
 
@@ -4365,16 +4365,16 @@ namespace MWLib
                 if (m.Success)
                 {
                     if (m.Groups.Count >= 2)
-                        matchStr1 = m.Groups[1].Value;
+                        funcName = m.Groups[1].Value;
                     if (m.Groups.Count >= 4)
                     {
-                        matchStr2 = m.Groups[3].Value;
-                        if (!string.IsNullOrEmpty(matchStr2))
-                            scongs = new List<string>(Regex.Split(matchStr2, @","));
+                        argText = m.Groups[3].Value;
+                        if (!string.IsNullOrEmpty(argText))
+                            args = new List<string>(Regex.Split(argText, @","));
                     }
                 }
 
-                if (!string.IsNullOrEmpty(matchStr1))
+                if (!string.IsNullOrEmpty(funcName))
                 {
                     // A line is converted only when no description is given, when it is the first
                     // line, or when the line above contains the description. This ties each call
@@ -4384,52 +4384,52 @@ namespace MWLib
                         // not including any lines that have comparison - <, > operator in it - i.e. if statements
                         if (!codeLine.Contains(@"<"))
                         {
-                            if ((matchStr1 == "sendMouseClick"))
+                            if ((funcName == "sendMouseClick"))
                             {
-                                if ((scongs != null) && (scongs.Count() == 2))
+                                if ((args != null) && (args.Count() == 2))
                                 {
-                                    if (scongs[0] == "\"Left\"")
+                                    if (args[0] == "\"Left\"")
                                     {
                                         // Every button release is encoded as the same "F5 F0",
                                         // whichever button was pressed.
-                                        if (scongs[1].Trim() == "true")
+                                        if (args[1].Trim() == "true")
                                             hexstr += "F5 F1 ";
-                                        else if (scongs[1].Trim() == "false")
+                                        else if (args[1].Trim() == "false")
                                             hexstr += "F5 F0 ";
                                     }
-                                    else if (scongs[0] == "\"Right\"")
+                                    else if (args[0] == "\"Right\"")
                                     {
-                                        if (scongs[1].Trim() == "true")
+                                        if (args[1].Trim() == "true")
                                             hexstr += "F5 F2 ";
-                                        else if (scongs[1].Trim() == "false")
+                                        else if (args[1].Trim() == "false")
                                             hexstr += "F5 F0 ";
                                     }
-                                    else if (scongs[0] == "\"Middle\"")
+                                    else if (args[0] == "\"Middle\"")
                                     {
-                                        if (scongs[1].Trim() == "true")
+                                        if (args[1].Trim() == "true")
                                             hexstr += "F5 F4 ";
-                                        else if (scongs[1].Trim() == "false")
+                                        else if (args[1].Trim() == "false")
                                             hexstr += "F5 F0 ";
                                     }
-                                    else if (scongs[0] == "\"Button\"")
+                                    else if (args[0] == "\"Button\"")
                                     {
-                                        if (scongs[1].Trim() == "true")
+                                        if (args[1].Trim() == "true")
                                             hexstr += "F5 F1 ";
-                                        else if (scongs[1].Trim() == "false")
+                                        else if (args[1].Trim() == "false")
                                             hexstr += "F5 F0 ";
                                     }
                                 }
                             }
-                            else if (matchStr1 == "MouseMoveRelative")
+                            else if (funcName == "MouseMoveRelative")
                             {
-                                if ((scongs != null) && (scongs.Count() == 2))
+                                if ((args != null) && (args.Count() == 2))
                                 {
                                     byte x = 0;
                                     byte y = 0;
                                     try
                                     {
-                                        x = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[0])));
-                                        y = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[1])));
+                                        x = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[0])));
+                                        y = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[1])));
                                     }
                                     catch { }
 
@@ -4441,26 +4441,26 @@ namespace MWLib
                                         hexstr += "F0 " + Util.BinToHex(y) + " ";
                                 }
                             }
-                            else if (matchStr1 == "sendMouseWheel")
+                            else if (funcName == "sendMouseWheel")
                             {
-                                if ((scongs != null) && (scongs.Count() == 1))
+                                if ((args != null) && (args.Count() == 1))
                                 {
                                     byte z = 0;
-                                    try { z = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(scongs[0]))); }
+                                    try { z = (byte)Convert.ToSByte(Convert.ToInt16(Util.CleanInput(args[0]))); }
                                     catch { }
                                     hexstr += "F2 " + Util.BinToHex(z) + " ";
                                 }
 
                             }
-                            else if (matchStr1 == "insertDelay")
+                            else if (funcName == "insertDelay")
                             {
-                                if ((scongs != null) && (scongs.Count() == 1))
+                                if ((args != null) && (args.Count() == 1))
                                 {
                                     int val = 0;
                                     int units = 0;
                                     try
                                     {
-                                        val = Convert.ToInt16(Util.CleanInput(scongs[0]));
+                                        val = Convert.ToInt16(Util.CleanInput(args[0]));
                                         // This format counts delay in 500 ms steps, one "E9" per
                                         // step. 1200 gives 2 steps ("E9 E9"). Any positive value
                                         // under 500 still gets one step, and 0 emits nothing but a
@@ -4477,13 +4477,13 @@ namespace MWLib
                                     hexstr += outstr + " ";
                                 }
                             }
-                            else if (matchStr1 == "LayerToggle")
+                            else if (funcName == "LayerToggle")
                             {
                                 hexstr += "EA ";
                             }
-                            else if (matchStr1 == "RawHWMacro")
+                            else if (funcName == "RawHWMacro")
                             {
-                                string hexstr2 = Util.CleanInput(scongs[0]);
+                                string hexstr2 = Util.CleanInput(args[0]);
                                 hexstr += hexstr2.Trim() + " ";
                             }
                         }
