@@ -111,7 +111,7 @@ namespace ControlLib.ProgramInterfaces
                 case 184: // Right Alt
                     code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
-                case 181: // Numratop Divided pressed
+                case 181: // Divide (numpad) pressed
                     code = code + 128;
                     break;
                 case 183: // Printscreen pressed
@@ -446,7 +446,7 @@ namespace ControlLib.ProgramInterfaces
                 case 184: // Right Alt
                     code = code + 128; // set extended bit when HWKeyboardHookIntercept is true
                     break;
-                case 181: // Numratop Divided pressed
+                case 181: // Divide (numpad) pressed
                     code = code + 128;
                     break;
                 case 183: // Printscreen pressed

@@ -638,7 +638,7 @@ namespace MWLib
                 MessageBox.Show("Error in IsNumeric()", e.Message, MessageBoxButtons.OK);
             }
 
-            return isNum ? true : false;
+            return isNum;
         }
 
         /// <summary>
